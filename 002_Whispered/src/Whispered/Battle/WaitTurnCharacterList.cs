@@ -1,0 +1,40 @@
+using System;
+using UnityEngine;
+using UniRx;
+using UniRx.Async;
+
+namespace Whispered.Battle
+{
+    public class WaitTurnCharacterList : MonoBehaviour
+    {
+        /// <summary>
+        /// Shows the next six turns. DrawIcons indexes Turns by the length of this array, so Turns
+        /// must hold at least that many entries.
+        /// </summary>
+        [SerializeField]
+        TurnCharacter[] CharacterList = new TurnCharacter[6];
+
+        private async void OnEnable()
+        {
+            await UniTask.WaitUntil(() => TurnGenerator.Instance.IsStandBy);
+            this.DrawIcons();
+            // The icons are redrawn whenever a turn is added to the queue.
+            TurnGenerator.Instance.Turns.ObserveAdd()
+                .Subscribe(this.DrawIcons)
+                .AddTo(this);
+        }
+
+        private void DrawIcons(CollectionAddEvent<Turn> turn)
+        {
+            this.DrawIcons();
+        }
+
+        private void DrawIcons()
+        {
+            for (int i = 0; i < CharacterList.Length; i++)
+            {
+                CharacterList[i].SetImage(BattleResourceManager.Instance.GetCharacterIcon(TurnGenerator.Instance.Turns[i].moveCharacter));
+            }
+        }
+    }
+}

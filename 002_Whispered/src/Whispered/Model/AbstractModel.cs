@@ -1,0 +1,469 @@
+using UnityEngine;
+using SimpleJSON;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Collections.Generic;
+using UniRx;
+using Whispered.Model.User.Player;
+using Whispered.Model.User.Training;
+using Cysharp.Threading.Tasks;
+using Pelraro.File;
+
+namespace Whispered.Model
+{
+    /// <summary>
+    /// Base for models that persist themselves as JSON by reflection. Only public properties marked
+    /// with SerializeField are written and read back.
+    /// </summary>
+    [System.Serializable]
+    public abstract class AbstractModel : IModel
+    {
+        /// <summary>
+        /// Unlike LoadFromFile, a failure here is logged and then rethrown, so callers must handle
+        /// the exception themselves.
+        /// </summary>
+        protected async static System.Threading.Tasks.Task<string> LoadFromTextAsset(string filename)
+        {
+            try
+            {
+                TextAsset textAsset = await Pelraro.Resource.ResourceLoader.Load<TextAsset>(filename);
+                return textAsset.text;
+            }
+            catch (System.Exception e)
+            {
+                Debug.Log(string.Format("File load error. filename = {0}, error message = {1} \n {2}",
+                    filename, e.Message, e.StackTrace));
+
+                throw e;
+            }
+        }
+
+        /// <summary>
+        /// Static, so it is shared by every subclass. A subclass that sets it in its static
+        /// constructor changes the path that the parameterless Load and SaveForFile use for all
+        /// models.
+        /// </summary>
+        protected static string FilePath { get; set; } = "";
+        protected static string LoadFromFile()
+        {
+            return LoadFromFile(FilePath);
+        }
+        /// <summary>
+        /// Returns an empty string on any failure instead of throwing. Load treats that empty
+        /// string as "nothing saved yet" and keeps the defaults.
+        /// </summary>
+        protected static string LoadFromFile(string filename)
+        {
+            try
+            {
+                return FileManager.Load(new Pelraro.File.FilePath(filename));
+            }
+            catch (System.Exception e)
+            {
+                Debug.Log(string.Format("File load error. filename = {0}, error message = {1} \n {2}",
+                    filename, e.Message, e.StackTrace));
+            }
+
+            return "";
+        }
+        protected virtual void SaveForFile()
+        {
+            SaveForFile(FilePath);
+        }
+        /// <summary>
+        /// Errors are logged and swallowed, so a failed save leaves the previous file contents and
+        /// the caller is never told.
+        /// </summary>
+        protected virtual void SaveForFile(string filename)
+        {
+            try
+            {
+                FileManager.Save((Pelraro.File.FilePath)filename, Serialize(), FileManager.BackupScope.NoAction);
+            }
+            catch (System.Exception e)
+            {
+                Debug.Log(string.Format("File save error. filename = {0}, error message = {1} \n {2}",
+                    filename, e.Message, e.StackTrace));
+            }
+        }
+        protected virtual string Serialize()
+        {
+            return SerializeJSONNode().ToString();
+        }
+        protected virtual JSONNode SerializeJSONNode()
+        {
+            IEnumerable<PropertyInfo> properties = GetSerializableProperties();
+
+            JSONObject json = new JSONObject();
+
+            foreach (PropertyInfo property in properties)
+            {
+                json.Add(property.Name, PropertyToJSON(property));
+            }
+
+            return json;
+        }
+
+        /// <summary>
+        /// Nested models are serialized to a JSON text and stored as a string, not as a nested
+        /// object. A reader has to parse that string again.
+        /// </summary>
+        protected virtual JSONNode PropertyToJSON(PropertyInfo property)
+        {
+            System.Type propType = property.PropertyType;
+
+
+            // Only types that derive from AbstractModel match here. A null value makes
+            // model.Serialize() throw.
+            if (propType.IsSubclassOf(typeof(AbstractModel)))
+            {
+                AbstractModel model = (AbstractModel)property.GetValue(this);
+                string modelJson = model.Serialize();
+                return new JSONString(modelJson);
+
+            }
+            else if (propType == typeof(List<TrainingHistory.TrainingData>))
+            {
+                JSONArray jsonArray = new JSONArray();
+                List<TrainingHistory.TrainingData> trainingDataList
+                    = (List<TrainingHistory.TrainingData>)property.GetValue(this);
+                foreach (TrainingHistory.TrainingData data in trainingDataList)
+                {
+                    JSONNode dataNode = data.SerializeJSONNode();
+                    jsonArray.Add(dataNode);
+                }
+                return jsonArray;
+
+            }
+            else
+            {
+                // Every other type is stored as its ToString() text, so an int 30 is written as
+                // "30". The As* accessors convert it back on load.
+                return new JSONString(property.GetValue(this).ToString());
+            }
+        }
+        protected virtual void Load()
+        {
+            Load(FilePath);
+        }
+        /// <summary>
+        /// A missing file or an empty file leaves every property at its initializer value.
+        /// </summary>
+        protected virtual void Load(string filename)
+        {
+            string json = LoadFromFile(filename);
+            if (string.IsNullOrEmpty(json)) return;
+            JSONNode node = JSON.Parse(json);
+            Load(node);
+        }
+
+        /// <summary>
+        /// Properties are applied before fields. A Set...FromFile hook that reads another member
+        /// only sees values that were already applied.
+        /// </summary>
+        protected virtual void Load(JSONNode node)
+        {
+            IEnumerable<PropertyInfo> properties = GetSerializableProperties();
+            IEnumerable<FieldInfo> fields = GetSerializableFields();
+            SetProperties(properties, node);
+            SetFields(fields, node);
+        }
+        protected IEnumerable<PropertyInfo> GetSerializableProperties()
+        {
+            System.Type type = this.GetType();
+
+            PropertyInfo[] properties = type.GetProperties();
+
+            // The lookup uses the runtime type, so the subclass's public properties are included
+            // as well as inherited ones.
+            IEnumerable<PropertyInfo> serializedProps = properties.Where(prop =>
+            {
+                var atr = (System.Attribute)prop.GetCustomAttribute(typeof(SerializeField));
+                return atr != null;
+            });
+            return serializedProps;
+        }
+
+        protected IEnumerable<FieldInfo> GetSerializableFields()
+        {
+            System.Type type = this.GetType();
+
+            FieldInfo[] fields = type.GetFields();
+
+            // The filter runs over this new list and not over the fields array, so the result is
+            // always empty and SetFields never assigns anything.
+            List<FieldInfo> serialaizedProperties = new List<FieldInfo>();
+
+            IEnumerable<FieldInfo> serializedFields = serialaizedProperties.Where(field =>
+            {
+                var atr = (System.Attribute)field.GetCustomAttribute(typeof(SerializeField));
+                return atr != null;
+            });
+            return serializedFields;
+        }
+
+        protected void SetProperties(IEnumerable<PropertyInfo> properties, JSONNode json)
+        {
+            foreach (PropertyInfo property in properties)
+            {
+                string propertyName = property.Name;
+
+                // A public method named Set{Name}FromFile takes priority over the built-in type
+                // conversion. It gets the raw JSONNode as its only argument.
+                MethodInfo propertySetter = GetPropertySetter(propertyName);
+
+                JSONNode valueNode = json[propertyName];
+
+                // Keys that are absent from the JSON are skipped, so the property keeps its
+                // initializer value.
+                if (valueNode == null || valueNode.IsNull)
+                {
+                    continue;
+                }
+
+
+                // 無い場合はデフォルト値で処理する
+                if (propertySetter == null)
+                {
+                    SetPropertyDefault(valueNode, property);
+                    continue;
+                }
+                object[] propertyParameters = new object[] { valueNode };
+
+                propertySetter.Invoke(this, propertyParameters);
+            }
+        }
+        protected void SetFields(IEnumerable<FieldInfo> fields, JSONNode json)
+        {
+            foreach (FieldInfo field in fields)
+            {
+                string propertyName = field.Name;
+
+                MethodInfo propertySetter = GetPropertySetter(propertyName);
+
+                JSONNode valueNode = json[propertyName];
+
+                if (valueNode == null || valueNode.IsNull || valueNode.AsObject == null)
+                {
+                    continue;
+                }
+
+                // 無い場合はデフォルト値で処理する
+                if (propertySetter == null)
+                {
+                    SetFieldDefault(valueNode, field);
+                    continue;
+                }
+                object[] propertyParameters = new object[] { valueNode };
+
+                propertySetter.Invoke(this, propertyParameters);
+            }
+        }
+
+        /// <summary>
+        /// Handles only primitives, strings and arrays of them. For any other type the JSON value
+        /// is silently ignored. Read-only properties cannot be set this way.
+        /// </summary>
+        protected void SetPropertyDefault(JSONNode json, PropertyInfo property)
+        {
+            var propertyType = property.PropertyType;
+
+
+            // For the ReactiveProperty types, SetValue receives a plain value that is not a
+            // ReactiveProperty, so reflection rejects it.
+            if (propertyType == typeof(int) || propertyType == typeof(ReactiveProperty<int>))
+            {
+                property.SetValue(this, json.AsInt);
+            }
+            else if (propertyType == typeof(long) || propertyType == typeof(ReactiveProperty<long>))
+            {
+                property.SetValue(this, json.AsLong);
+            }
+            else if (propertyType == typeof(float) || propertyType == typeof(ReactiveProperty<float>))
+            {
+                property.SetValue(this, json.AsFloat);
+            }
+            else if (propertyType == typeof(double) || propertyType == typeof(ReactiveProperty<double>))
+            {
+                property.SetValue(this, json.AsDouble);
+            }
+            else if (propertyType == typeof(bool) || propertyType == typeof(ReactiveProperty<bool>))
+            {
+                property.SetValue(this, json.AsBool);
+            }
+            else if (propertyType == typeof(string) || propertyType == typeof(ReactiveProperty<string>))
+            {
+                property.SetValue(this, json.Value);
+            }
+
+            else if (propertyType == typeof(int[]) || propertyType == typeof(ReactiveProperty<int[]>))
+            {
+                List<int> list = new List<int>();
+                // The JSON must hold a real array. A stringified array, as PropertyToJSON writes
+                // for non-model types, does not yield elements here.
+                foreach (JSONNode childNode in json.AsArray)
+                {
+                    list.Add(childNode.AsInt);
+                }
+                property.SetValue(this, list.ToArray());
+            }
+            else if (propertyType == typeof(long[]) || propertyType == typeof(ReactiveProperty<long[]>))
+            {
+                List<long> list = new List<long>();
+                foreach (JSONNode childNode in json.AsArray)
+                {
+                    list.Add(childNode.AsLong);
+                }
+                property.SetValue(this, list.ToArray());
+            }
+            else if (propertyType == typeof(float[]) || propertyType == typeof(ReactiveProperty<float[]>))
+            {
+                List<float> list = new List<float>();
+                foreach (JSONNode childNode in json.AsArray)
+                {
+                    list.Add(childNode.AsFloat);
+                }
+                property.SetValue(this, list.ToArray());
+            }
+            else if (propertyType == typeof(double[]) || propertyType == typeof(ReactiveProperty<double[]>))
+            {
+                List<double> list = new List<double>();
+                foreach (JSONNode childNode in json.AsArray)
+                {
+                    list.Add(childNode.AsDouble);
+                }
+                property.SetValue(this, list.ToArray());
+            }
+            else if (propertyType == typeof(bool[]) || propertyType == typeof(ReactiveProperty<bool[]>))
+            {
+                List<bool> list = new List<bool>();
+                foreach (JSONNode childNode in json.AsArray)
+                {
+                    list.Add(childNode.AsBool);
+                }
+                property.SetValue(this, list.ToArray());
+            }
+            else if (propertyType == typeof(string[]) || propertyType == typeof(ReactiveProperty<string[]>))
+            {
+                List<string> list = new List<string>();
+                foreach (JSONNode childNode in json.AsArray)
+                {
+                    list.Add(childNode.Value);
+                }
+                property.SetValue(this, list.ToArray());
+            }
+        }
+        protected void SetFieldDefault(JSONNode json, FieldInfo field)
+        {
+            var fieldType = field.FieldType;
+
+
+            if (fieldType == typeof(int) || fieldType == typeof(ReactiveProperty<int>))
+            {
+                field.SetValue(this, json.AsInt);
+            }
+            else if (fieldType == typeof(long) || fieldType == typeof(ReactiveProperty<long>))
+            {
+                field.SetValue(this, json.AsLong);
+            }
+            else if (fieldType == typeof(float) || fieldType == typeof(ReactiveProperty<float>))
+            {
+                field.SetValue(this, json.AsFloat);
+            }
+            else if (fieldType == typeof(double) || fieldType == typeof(ReactiveProperty<double>))
+            {
+                field.SetValue(this, json.AsDouble);
+            }
+            else if (fieldType == typeof(bool) || fieldType == typeof(ReactiveProperty<bool>))
+            {
+                field.SetValue(this, json.AsBool);
+            }
+            else if (fieldType == typeof(string) || fieldType == typeof(ReactiveProperty<string>))
+            {
+                field.SetValue(this, json.Value);
+            }
+
+            else if (fieldType == typeof(int[]) || fieldType == typeof(ReactiveProperty<int[]>))
+            {
+                List<int> list = new List<int>();
+                foreach (JSONNode childNode in json.AsArray)
+                {
+                    list.Add(childNode.AsInt);
+                }
+                field.SetValue(this, list.ToArray());
+            }
+            else if (fieldType == typeof(long[]) || fieldType == typeof(ReactiveProperty<long[]>))
+            {
+                List<long> list = new List<long>();
+                foreach (JSONNode childNode in json.AsArray)
+                {
+                    list.Add(childNode.AsLong);
+                }
+                field.SetValue(this, list.ToArray());
+            }
+            else if (fieldType == typeof(float[]) || fieldType == typeof(ReactiveProperty<float[]>))
+            {
+                List<float> list = new List<float>();
+                foreach (JSONNode childNode in json.AsArray)
+                {
+                    list.Add(childNode.AsFloat);
+                }
+                field.SetValue(this, list.ToArray());
+            }
+            else if (fieldType == typeof(double[]) || fieldType == typeof(ReactiveProperty<double[]>))
+            {
+                List<double> list = new List<double>();
+                foreach (JSONNode childNode in json.AsArray)
+                {
+                    list.Add(childNode.AsDouble);
+                }
+                field.SetValue(this, list.ToArray());
+            }
+            else if (fieldType == typeof(bool[]) || fieldType == typeof(ReactiveProperty<bool[]>))
+            {
+                List<bool> list = new List<bool>();
+                foreach (JSONNode childNode in json.AsArray)
+                {
+                    list.Add(childNode.AsBool);
+                }
+                field.SetValue(this, list.ToArray());
+            }
+            else if (fieldType == typeof(string[]) || fieldType == typeof(ReactiveProperty<string[]>))
+            {
+                List<string> list = new List<string>();
+                foreach (JSONNode childNode in json.AsArray)
+                {
+                    list.Add(childNode.Value);
+                }
+                field.SetValue(this, list.ToArray());
+            }
+        }
+        /// <summary>
+        /// A new method list is built for every member. If more than one overload matches the name,
+        /// the first one found is used.
+        /// </summary>
+        protected MethodInfo GetPropertySetter(string propertyName)
+        {
+
+            var type = this.GetType();
+
+            MethodInfo[] methods = type.GetMethods();
+
+            MethodInfo setter = methods.Where(method =>
+                {
+                    System.Text.StringBuilder stb = new System.Text.StringBuilder();
+                    stb.AppendFormat("Set{0}FromFile", propertyName);
+                    return method.Name == stb.ToString();
+                }).FirstOrDefault();
+
+            return setter;
+        }
+
+        public virtual void Reset()
+        {
+
+        }
+    }
+
+}

@@ -1,0 +1,35 @@
+using Pelraro.File;
+using UnityEngine;
+using Whispered.Pattern;
+using Whispered.Interface;
+
+namespace Whispered.Model.Master.Setting
+{
+    [System.Serializable]
+    public class TitleModel : AbstractModel, ITitleModel
+    {
+        /// <summary>
+        /// The static constructor sets the file that Load() reads before any instance is built.
+        /// </summary>
+        static TitleModel()
+        {
+            FilePath = "TitleModel";
+        }
+
+        /// <summary>
+        /// Checks on every read whether a user data file exists, so the answer is not cached.
+        /// </summary>
+        public bool IsExistUserData => FileManager.Exists(new FilePath("UserData"));
+
+        [SerializeField]
+        public string BackgroundFilename { get; private set; } = ""; 
+
+        [SerializeField]
+        public string LogoFilename { get; private set; } = "";          
+        
+
+        public TitleModel() {
+            Load();
+        }
+    }
+}

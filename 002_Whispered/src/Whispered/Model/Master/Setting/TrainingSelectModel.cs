@@ -1,0 +1,33 @@
+using Pelraro.File;
+using UnityEngine;
+using SimpleJSON;
+using Whispered.Interface;
+
+namespace Whispered.Model.Master.Setting
+{
+    public class TrainingSelectModel : AbstractModel, ITrainingSelectModel
+    {
+        static TrainingSelectModel()
+        {
+            // Name of the file that the parameterless Load() in the constructor reads.
+            FilePath = "TrainingSelectModel";
+        }
+
+        [SerializeField]
+        public FigureInfo Figure { get; private set; }
+
+        [SerializeField]
+        public string FigureModelName { get; private set; }
+
+        /// <summary>
+        /// Replaces Figure with one built from the given node.
+        /// </summary>
+        public void SetFigureFromFile(JSONNode node) {
+            Figure = new FigureInfo(node);
+        }
+
+        public TrainingSelectModel() {
+            Load();
+        }
+    }
+}
