@@ -1,5 +1,5 @@
 using UnityEngine;
-using UniRx.Async;
+using Cysharp.Threading.Tasks;
 using Pelraro.Resource;
 
 namespace Pelraro

@@ -10,7 +10,7 @@ using Pelraro;
 using Whispered.Model;
 using Whispered.ViewModel;
 using UniRx;
-using UniRx.Async;
+using Cysharp.Threading.Tasks;
 
 namespace Whispered {
     /// <summary>

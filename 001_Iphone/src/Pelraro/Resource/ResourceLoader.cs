@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
-using UniRx.Async;
+using Cysharp.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
 using UnityEngine.ResourceManagement.AsyncOperations;
@@ -99,7 +99,7 @@ namespace Pelraro.Resource
 
         public static Scene GetSceneByName(string name)
         {
-            var scene = SceneManager.GetSceneByName(name);
+            var scene = UnityEngine.SceneManagement.SceneManager.GetSceneByName(name);
             // GetSceneByName gives back an invalid Scene instead of null when nothing matches, so
             // IsValid is the check to use.
             if (scene.IsValid())

@@ -34,7 +34,7 @@ namespace Pelraro.Camera
                 if(IsTouch)
                 {
                     // マウスの事前座標を取得
-                    lastMousePosition = Input.mousePosition;
+                    lastMousePosition = UnityEngine.Input.mousePosition;
                     IsTouch = false;
                     IsDraging = true;
                 }
@@ -42,12 +42,12 @@ namespace Pelraro.Camera
                 {
                     // タッチしている間は随時、回転しているように見せる
                     // マウスの動いた量から、y方向の回転量を求める
-                    float posDelta = (Input.mousePosition.x - lastMousePosition.x) * 10f;
+                    float posDelta = (UnityEngine.Input.mousePosition.x - lastMousePosition.x) * 10f;
                     // E.g. a 30 px drag in one frame at 60 fps turns 30 × 10 / 60 = 5 degrees.
                     transform.RotateAround(m_target.position, Vector3.up, posDelta * Time.deltaTime);
 
                     // マウスの座標を更新
-                    lastMousePosition = Input.mousePosition;
+                    lastMousePosition = UnityEngine.Input.mousePosition;
                 }
             }
         }

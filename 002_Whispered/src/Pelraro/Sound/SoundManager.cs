@@ -3,7 +3,7 @@ using Pelraro.Messaging.Request;
 using System.Collections;
 using System.Collections.Generic;
 using UniRx;
-using UniRx.Async;
+using Cysharp.Threading.Tasks;
 using System.Threading.Tasks;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using UniRx;
 using Whispered.Model.User.Player;
 using Pelraro.Messaging;
-using Pelraro.Messaging.MessageInterface;
 using Pelraro.Messaging.Request;
 using Whispered.Model;
 

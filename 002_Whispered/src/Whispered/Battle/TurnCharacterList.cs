@@ -3,7 +3,6 @@ using UnityEngine.SceneManagement;
 using UniRx;
 using UnityEngine.UI;
 using Pelraro.Messaging;
-using Pelraro.Messaging.MessageInterface;
 using Pelraro.Messaging.Request;
 using Pelraro.Messaging.Response;
 

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using UniRx;
-using UniRx.Async;
+using Cysharp.Threading.Tasks;
 
 namespace Whispered.Battle
 {

@@ -3,7 +3,6 @@ using UnityEngine;
 using Pelraro.Messaging;
 using Pelraro.Messaging.Response;
 using Pelraro.Messaging.Request;
-using Pelraro.Messaging.Core;
 using UniRx;
 
 using System;

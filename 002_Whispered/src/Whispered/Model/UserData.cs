@@ -2,7 +2,6 @@ using UnityEngine;
 using UniRx;
 using Pelraro.File;
 using Whispered;
-using Whispered.Model.CommandData;
 
 namespace Whispered.Model {
     public class UserData : AbstractModel, IModel {

@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Pelraro;
 using Pelraro.Messaging;
 using Pelraro.Messaging.Request;

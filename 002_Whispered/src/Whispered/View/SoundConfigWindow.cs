@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Pelraro.Messaging;
 using Pelraro.Messaging.Request;
 using Pelraro.Sound;

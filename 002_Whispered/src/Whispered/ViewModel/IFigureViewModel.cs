@@ -1,6 +1,6 @@
 using UnityEngine;
 using UniRx;
-using UniRx.Async;
+using Cysharp.Threading.Tasks;
 using Pelraro.Messaging;
 using Pelraro.Messaging.Request;
 using Pelraro.Messaging.Response;

@@ -5,13 +5,9 @@ using Pelraro.Messaging.Request;
 using Pelraro.Messaging.Response;
 using UnityEngine;
 using Whispered.Pattern;
-using Whispered.Scriptable;
-using Whispered.Interface;
 using Whispered.ViewModel.Title;
 using Whispered.ViewModel.Top;
-using Whispered.Interface.Training;
 using Whispered.ViewModel.Training;
-using Whispered.Interface.SG;
 
 namespace Whispered.ViewModel
 {

@@ -1,4 +1,3 @@
-using Whispered.Battle.Skill;
 using Whispered.Battle;
 
 namespace Pelraro.Messaging.Request {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Whispered.Battle.Skill;
 using Whispered.Battle;
 
 namespace Pelraro.Messaging.Request {

@@ -1,5 +1,4 @@
 using Whispered.Battle;
-using Whispered.Battle.Skill;
 
 namespace Pelraro.Messaging.Request {
     /// <summary>

@@ -77,7 +77,7 @@ namespace Whispered.View.Title
             Debug.Log("Title Awake End.");
         }
 
-        private async UniRx.Async.UniTask LoadViewModel()
+        private async Cysharp.Threading.Tasks.UniTask LoadViewModel()
         {
             Debug.Log("Model Loading.");
             InstanceResponse res = await Messenger.InstanceRequest(

@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using UniRx.Async;
+using Cysharp.Threading.Tasks;
 using Pelraro.Messaging;
 using Pelraro.Messaging.Request;
 using Pelraro.Messaging.Response;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UniRx;
-using UniRx.Async;
+using Cysharp.Threading.Tasks;
 using Pelraro.Camera;
 using Pelraro.Messaging;
 using Pelraro.Messaging.Request;

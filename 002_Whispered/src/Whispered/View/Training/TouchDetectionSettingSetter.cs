@@ -3,7 +3,7 @@ using Whispered.Model;
 using Whispered.Model.User.Training;
 using Whispered.ViewModel.Training;
 using Pelraro.Counter;
-using UniRx.Async;
+using Cysharp.Threading.Tasks;
 using Whispered.View.Training;
 
 namespace Whispered.View.Training

@@ -2,7 +2,7 @@ using System;
 using System.Threading.Tasks;
 using UnityEngine;
 using UniRx;
-using UniRx.Async;
+using Cysharp.Threading.Tasks;
 using Pelraro;
 using Pelraro.Counter;
 using Pelraro.Messaging;

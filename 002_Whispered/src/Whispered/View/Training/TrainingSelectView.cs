@@ -4,7 +4,7 @@ using Pelraro.Messaging.Response;
 using Pelraro.Resource;
 using System;
 using UniRx;
-using UniRx.Async;
+using Cysharp.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.UI;
 using Whispered.ViewModel;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using UnityEngine;
 using UniRx;
-using UniRx.Async;
+using Cysharp.Threading.Tasks;
 using Pelraro;
 using Pelraro.Messaging;
 using Pelraro.Messaging.Request;
@@ -55,7 +55,7 @@ namespace Whispered.View.Training
 		public async void Awake()
 		{
 			// BGM starts before the view model is awaited, so music plays during loading.
-			Messenger.Publish(SoundManagementRequest.CreateBGMRequest(SoundEvent.PlayNow, "bgm_island"));
+			Messenger.Publish(SoundManagementRequest.CreateBGMRequest(SoundEvent.PlayNow, "bgm_island", true));
 			await LoadViewModel();
 
 			SetManager = GetComponent<TrainingSetManager>();

@@ -1,11 +1,9 @@
-using Whispered.Interface;
 using Whispered.Model;
 using UnityEngine;
 using Pelraro.Messaging;
 using Pelraro.Messaging.Request;
 using Whispered.Pattern;
 using Pelraro.Messaging.Response;
-using Pelraro.Collection;
 using Pelraro.File;
 
 namespace Whispered.ViewModel.Title{

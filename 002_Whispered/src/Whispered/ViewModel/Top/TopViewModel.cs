@@ -4,10 +4,8 @@ using Pelraro.Messaging;
 using Pelraro.Messaging.Request;
 using UniRx;
 using UnityEngine;
-using Whispered.Interface;
 using Whispered.Model;
 using Whispered.Pattern;
-using Whispered.Scriptable;
 
 namespace Whispered.ViewModel.Top
 {

@@ -1,9 +1,6 @@
 using UnityEngine;
 using UniRx;
-using MVCDemo.Model;
-using MVCDemo.ViewModel;
 using Pelraro.Messaging;
-using Pelraro.Messaging.MessageInterface;
 using Pelraro.Messaging.Request;
 using Pelraro.Messaging.Response;
 using System;

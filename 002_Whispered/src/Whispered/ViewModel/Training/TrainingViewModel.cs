@@ -4,7 +4,6 @@ using Pelraro.Messaging;
 using Pelraro.Messaging.Request;
 using UniRx;
 using UnityEngine;
-using Whispered.Interface.Training;
 using Whispered.Model;
 using Whispered.Pattern;
 

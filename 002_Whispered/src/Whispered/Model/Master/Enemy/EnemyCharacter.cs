@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using Whispered.Pattern;
 using Pelraro.File;
-using Whispered.Master.Enemy;
 
 namespace Whispered.Model.Master.Enemy
 {

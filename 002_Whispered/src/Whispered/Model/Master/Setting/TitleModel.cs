@@ -1,7 +1,6 @@
 using Pelraro.File;
 using UnityEngine;
 using Whispered.Pattern;
-using Whispered.Interface;
 
 namespace Whispered.Model.Master.Setting
 {

@@ -3,7 +3,6 @@ using Pelraro.Messaging.Request;
 using SimpleJSON;
 using Whispered.Pattern;
 using UnityEngine;
-using Whispered.Interface;
 
 namespace Whispered.Model.Master.Setting
 {

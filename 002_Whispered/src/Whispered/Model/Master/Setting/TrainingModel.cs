@@ -1,6 +1,5 @@
 using Pelraro.File;
 using UnityEngine;
-using Whispered.Interface;
 using Whispered.Model.Master.Training;
 
 namespace Whispered.Model.Master.Setting

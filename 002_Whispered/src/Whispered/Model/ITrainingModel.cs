@@ -1,0 +1,9 @@
+namespace Whispered.Model
+{
+	/// <summary>
+	/// トレーニングのモデルのインターフェース
+	/// </summary>
+	public interface ITrainingModel : IModel
+	{
+	}
+}

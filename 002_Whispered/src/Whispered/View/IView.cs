@@ -1,0 +1,9 @@
+namespace Whispered.View
+{
+    /// <summary>
+    /// ビューのインターフェース
+    /// </summary>
+    public interface IView
+    {
+    }
+}
