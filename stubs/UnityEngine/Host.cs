@@ -106,6 +106,18 @@ namespace UnityEngine
             Input.acceleration = Vector3.zero;
             Input.mousePosition = Vector3.zero;
             PlayerPrefs.Reload();
+            ClearUniTaskQueues();
+        }
+
+        /// <summary>A new run starts with the player-loop queues of UniTask empty, as a new player process does.</summary>
+        static void ClearUniTaskQueues()
+        {
+            foreach (var field in new[] { "runners", "yielders" })
+            {
+                var queues = typeof(Cysharp.Threading.Tasks.PlayerLoopHelper).GetField(field, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null) as Array;
+                if (queues == null) continue;
+                foreach (var queue in queues) queue?.GetType().GetMethod("Clear").Invoke(queue, null);
+            }
         }
     }
 
