@@ -50,7 +50,7 @@ namespace Whispered.View.CharacterMake
 
         private void SetNameToTextBox()
         {
-            InputField inputField = NameBox.gameObject.GetComponent<InputField>();
+            InputField inputField = NameBox.gameObject.GetComponentInParent<InputField>();
             if (inputField == null) return;
             inputField.text = UserData.Name;
         }
