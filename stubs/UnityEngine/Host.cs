@@ -257,6 +257,8 @@ namespace UnityEngine
             {
                 var all = go.GetComponentsInChildren<Transform>(true).Select(t => t.gameObject).ToList();
                 Deactivate(go);
+                // Objects being destroyed are no longer found (FindObjectOfType) by their OnDestroy.
+                foreach (var g in all) s_GameObjects.Remove(g);
                 foreach (var mb in all.SelectMany(g => g.m_Components.OfType<MonoBehaviour>()).ToList())
                     if (mb.m_Awoken && !mb.m_Destroyed) Send(mb, "OnDestroy");
                 if (go.transform.m_Parent != null) go.transform.m_Parent.m_Children.Remove(go.transform);
@@ -264,7 +266,6 @@ namespace UnityEngine
                 {
                     foreach (var c in g.m_Components) Forget(c);
                     g.m_Destroyed = true;
-                    s_GameObjects.Remove(g);
                 }
             }
             else if (obj is Component c && !(c is Transform))
