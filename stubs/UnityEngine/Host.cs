@@ -90,7 +90,7 @@ namespace UnityEngine
             return condition();
         }
 
-        /// <summary>Ends the run: every object, scene, pending load and registration is dropped.</summary>
+        /// <summary>Ends the run: every object (but UniRx's dispatcher), scene, pending load and registration is dropped.</summary>
         public static void Reset()
         {
             Engine.InstallContext();
@@ -292,12 +292,13 @@ namespace UnityEngine
             if (c is AudioSource source) AudioSources.Remove(source);
         }
 
+        /// <summary>UniRx's dispatcher stays, as the MessageBroker does: the process-wide singletons' polls run on it.</summary>
         internal static void DestroyAll()
         {
-            foreach (var go in Live().Where(g => g.transform.m_Parent == null)) DestroyNow(go);
+            foreach (var go in Live().Where(g => g.transform.m_Parent == null && g.GetComponent<UniRx.MainThreadDispatcher>() == null)) DestroyNow(go);
             s_PendingDestroy.Clear();
             PendingLoads.Clear();
-            Coroutines.Clear();
+            Coroutines.RemoveAll(co => !(co.m_Owner is UniRx.MainThreadDispatcher));
             LoadedScenes.Clear();
             ActiveScene = default(Scene);
         }

@@ -70,7 +70,7 @@ namespace Whispered.View.Training
 			// DetectionMethod indexes this array directly, so the value must be 0 to 2 for the
 			// three serialized slots.
 			GameObject countController = DetectionMethod[ViewModel.DetectionMethod];
-			ICounter counter = countController.GetComponentInChildren<ICounter>();
+			ICounter counter = countController.GetComponentInChildren<ICounter>(true);
 
 			counter.SetStartCount(0);
 			counter.SetEndCount(ViewModel.CountPerSet);
@@ -79,6 +79,10 @@ namespace Whispered.View.Training
 			if (counter.GetType() == typeof(TimeCounter))
 			{
 				((TimeCounter)counter).SetTimeScale(ViewModel.TimeScale);
+			}
+			foreach (ITrainingSettingSetter setter in countController.GetComponentsInChildren<ITrainingSettingSetter>(true))
+			{
+				setter.ViewModel = ViewModel;
 			}
 
 			// The counter is configured first and activated last, so it starts with its range

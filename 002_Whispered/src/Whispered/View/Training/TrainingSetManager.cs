@@ -137,12 +137,12 @@ namespace Whispered.View.Training
                 if (nowSet != Set)
                 {
                     GameObject intervalCounter = Instantiate(IntervalCounter);
-                    // Kept inactive until the timer range 0..Interval is set, so it starts with
+                    // Kept inactive until the timer range Interval..0 is set, so it starts with
                     // the correct values.
                     intervalCounter.SetActive(false);
                     ICounter counter = intervalCounter.GetComponentInChildren<ICounter>(true);
-                    counter.SetStartCount(0);
-                    counter.SetEndCount(Interval);
+                    counter.SetStartCount(Interval);
+                    counter.SetEndCount(0);
                     intervalCounter.SetActive(true);
                     while(IsCompleteInterval == false)
                     {
