@@ -256,6 +256,7 @@ namespace UnityEngine
             if (obj is GameObject go)
             {
                 var all = go.GetComponentsInChildren<Transform>(true).Select(t => t.gameObject).ToList();
+                foreach (var g in all) g.m_Dying = true;
                 Deactivate(go);
                 foreach (var mb in all.SelectMany(g => g.m_Components.OfType<MonoBehaviour>()).ToList())
                     if (mb.m_Awoken && !mb.m_Destroyed) Send(mb, "OnDestroy");

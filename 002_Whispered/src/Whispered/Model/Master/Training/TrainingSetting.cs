@@ -27,7 +27,7 @@ namespace Whispered.Model.Master.Training
         [SerializeField]
         public int Rep { get; set; } = 60;
         [SerializeField]
-        public int DetectionMethod { get; set; } = 0;
+        public int DetectionMethod { get; set; } = 2;
 
         /// <summary>
         /// These reactive values are not fed from the plain properties anywhere in this class.
@@ -40,8 +40,7 @@ namespace Whispered.Model.Master.Training
 
         #endregion
         /// <summary>
-        /// The detection method values this exercise accepts. DetectionMethod itself defaults to 0,
-        /// which is not in this list.
+        /// The detection method values this exercise accepts; DetectionMethod defaults to one of them.
         /// </summary>
         public int[] ValidDetectionMethod { get; } = { 2 };
 
@@ -124,7 +123,7 @@ namespace Whispered.Model.Master.Training
         [SerializeField]
         public int Rep { get; set; } = 60;
         [SerializeField]
-        public int DetectionMethod { get; set; } = 0;
+        public int DetectionMethod { get; set; } = 2;
 
         public ReactiveProperty<string> ReactiveTrainingName { get; } = new ReactiveProperty<string>();
         public ReactiveProperty<int> ReactiveInterval { get; } = new ReactiveProperty<int>();
@@ -164,7 +163,7 @@ namespace Whispered.Model.Master.Training
         [SerializeField]
         public int Rep { get; set; } = 60;
         [SerializeField]
-        public int DetectionMethod { get; set; } = 0;
+        public int DetectionMethod { get; set; } = 2;
 
         public ReactiveProperty<string> ReactiveTrainingName { get; } = new ReactiveProperty<string>();
         public ReactiveProperty<int> ReactiveInterval { get; } = new ReactiveProperty<int>();
