@@ -134,16 +134,6 @@ namespace Whispered.Tests
             return (ITrainingViewModel)Messenger.InstanceRequest(request).Result.GetRequestObject(this);
         }
 
-        /// <summary>
-        /// TrainingCharacterGrowth lives for the process, but its polling runs on the UniRx
-        /// dispatcher of one run: construct it again for this run, as a new player process would.
-        /// </summary>
-        static void NewGrowthForThisRun()
-        {
-            typeof(TrainingCharacterGrowth).GetConstructor(BindingFlags.Instance | BindingFlags.NonPublic, Type.EmptyTypes)
-                .Invoke(TrainingCharacterGrowth.Instance, null);
-        }
-
         [Fact]
         public void ChoosingAnExerciseMovesTheMatchingFigureAndDecideGoesToTraining()
         {
@@ -268,7 +258,6 @@ namespace Whispered.Tests
         public void EachExerciseGivesItsDocumentedGrowth()
         {
             Host.Boot(null);
-            NewGrowthForThisRun();
             var growth = TrainingCharacterGrowth.Instance;
             var expected = new Dictionary<string, (int atk, int hp, int def, int agi)>
             {
@@ -288,7 +277,6 @@ namespace Whispered.Tests
         [Fact]
         public void GrowthPreviewShowsTotalAndGainCappedAndRed()
         {
-            NewGrowthForThisRun();
             var user = ModelManager.Instance.UserData;
             (user.Attack, user.HP, user.Defence, user.Agility) = (100, 99995, 9999, 50);
             var squat = ModelManager.Instance.GetTrainingSetting("Squat");

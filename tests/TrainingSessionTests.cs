@@ -347,6 +347,7 @@ namespace Whispered.Tests
 
             view.OnClickGiveUp();
             view.OnClickGiveUpConfirm();
+            Assert.False(TimeManager.Instance.IsPause);
             Until(() => homes.Count == 1, 10);
             Assert.Equal("Top:Move,Status:Add,Menu:Add", homes[0]);
             Frames(10);

@@ -153,6 +153,8 @@ namespace Whispered.View.Training
 		public void OnClickGiveUpConfirm()
 		{
 			IsGiveUp = true;
+			// The pause lasts for the whole run, so it ends with the training.
+			TimeManager.Instance.IsPause = false;
 			// Ending the training is expected to set IsCompleted, which routes to Top because
 			// IsGiveUp is already true.
 			Messenger.Publish(new TrainingEndRequest());
