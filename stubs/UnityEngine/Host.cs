@@ -256,7 +256,6 @@ namespace UnityEngine
             if (obj is GameObject go)
             {
                 var all = go.GetComponentsInChildren<Transform>(true).Select(t => t.gameObject).ToList();
-                foreach (var g in all) g.m_Dying = true;
                 Deactivate(go);
                 // In OnDestroy the objects still answer, but FindObjectOfType no longer finds them.
                 foreach (var g in all) s_GameObjects.Remove(g);

@@ -94,8 +94,6 @@ namespace UnityEngine
         internal Scene m_Scene;
         internal Func<GameObject> m_Builder;
         internal bool m_Deferred;
-        /// <summary>Being destroyed: inactive for its OnDisable and OnDestroy, as in Unity.</summary>
-        internal bool m_Dying;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, (Type[])null) { }
@@ -126,7 +124,7 @@ namespace UnityEngine
         {
             get
             {
-                if (m_Destroyed || m_Dying || IsAsset || !m_ActiveSelf) return false;
+                if (m_Destroyed || IsAsset || !m_ActiveSelf) return false;
                 var parent = m_Transform.m_Parent;
                 return parent == null || parent.gameObject.activeInHierarchy;
             }
