@@ -11,11 +11,10 @@ namespace SimpleJSON
 {
     public abstract class JSONNode : IEnumerable
     {
-        public virtual JSONNode this[string key] { get { return null; } set { } }
-        public virtual JSONNode this[int index] { get { return null; } set { } }
+        public virtual JSONNode this[string key] { get { return null; } }
         public virtual IEnumerable<JSONNode> Children { get { yield break; } }
         public virtual bool IsNull { get { return false; } }
-        public virtual string Value { get { return ""; } set { } }
+        public virtual string Value { get { return ""; } }
         public virtual void Add(string key, JSONNode item) { }
         public void Add(JSONNode item) { Add(null, item); }
 
@@ -44,13 +43,13 @@ namespace SimpleJSON
     {
         readonly List<KeyValuePair<string, JSONNode>> m_Dict = new List<KeyValuePair<string, JSONNode>>();
 
-        public override JSONNode this[string key]
-        {
-            get { return m_Dict.FirstOrDefault(p => p.Key == key).Value; }
-            set { m_Dict.RemoveAll(p => p.Key == key); m_Dict.Add(new KeyValuePair<string, JSONNode>(key, value)); }
-        }
+        public override JSONNode this[string key] { get { return m_Dict.FirstOrDefault(p => p.Key == key).Value; } }
         public override IEnumerable<JSONNode> Children { get { return m_Dict.Select(p => p.Value); } }
-        public override void Add(string key, JSONNode item) { this[key ?? m_Dict.Count.ToString()] = item; }
+        public override void Add(string key, JSONNode item)
+        {
+            m_Dict.RemoveAll(p => p.Key == key);
+            m_Dict.Add(new KeyValuePair<string, JSONNode>(key, item));
+        }
 
         public override void Write(Utf8JsonWriter writer)
         {
@@ -68,11 +67,6 @@ namespace SimpleJSON
     {
         readonly List<JSONNode> m_List = new List<JSONNode>();
 
-        public override JSONNode this[int index]
-        {
-            get { return index >= 0 && index < m_List.Count ? m_List[index] : null; }
-            set { m_List[index] = value; }
-        }
         public override IEnumerable<JSONNode> Children { get { return m_List; } }
         public override void Add(string key, JSONNode item) { m_List.Add(item); }
 
@@ -86,25 +80,25 @@ namespace SimpleJSON
 
     public class JSONString : JSONNode
     {
-        string m_Data;
+        readonly string m_Data;
         public JSONString(string data) { m_Data = data; }
-        public override string Value { get { return m_Data; } set { m_Data = value; } }
+        public override string Value { get { return m_Data; } }
         public override void Write(Utf8JsonWriter writer) { writer.WriteStringValue(m_Data); }
     }
 
     public class JSONNumber : JSONNode
     {
-        string m_Data;
+        readonly string m_Data;
         public JSONNumber(string data) { m_Data = data; }
-        public override string Value { get { return m_Data; } set { m_Data = value; } }
+        public override string Value { get { return m_Data; } }
         public override void Write(Utf8JsonWriter writer) { writer.WriteRawValue(m_Data); }
     }
 
     public class JSONBool : JSONNode
     {
-        bool m_Data;
+        readonly bool m_Data;
         public JSONBool(bool data) { m_Data = data; }
-        public override string Value { get { return m_Data ? "true" : "false"; } set { m_Data = value == "true"; } }
+        public override string Value { get { return m_Data ? "true" : "false"; } }
         public override void Write(Utf8JsonWriter writer) { writer.WriteBooleanValue(m_Data); }
     }
 

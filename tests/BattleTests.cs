@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using CharTween;
 using Pelraro.Messaging;
 using Pelraro.Messaging.Request;
-using Pelraro.UI;
 using TMPro;
 using UniRx;
 using UnityEngine;
@@ -81,10 +79,7 @@ namespace Whispered.Tests
             {
                 var list = Make("MenuButtonList");
                 battleKey = Child(list, "Battle", typeof(Button)).GetComponent<Button>();
-                var pairType = typeof(StringArgButtonList).GetNestedType("Pair", BindingFlags.NonPublic);
-                var pairs = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(pairType));
-                pairs.Add(Set(Activator.CreateInstance(pairType, new object[] { battleKey }), "key", "Battle"));
-                Set(list.AddComponent<MenuButtonList>(), "m_Pair", pairs);
+                Set(list.AddComponent<MenuButtonList>(), "m_Pair", Pairs(("Battle", battleKey)));
             });
             Host.RegisterScene("Battle", BuildBattleScene);
             Host.Boot("Top");

@@ -1,12 +1,10 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Pelraro;
 using Pelraro.Messaging;
 using Pelraro.Messaging.Request;
-using Pelraro.UI;
 using TMPro;
 using UniRx;
 using UnityEngine;
@@ -90,16 +88,9 @@ namespace Whispered.Tests
                 var root = Make("MenuView", typeof(MenuView));
                 var list = Child(root, "MenuButtonList");
                 list.SetActive(false);
-                var pairType = typeof(StringArgButtonList).GetNestedType("Pair", System.Reflection.BindingFlags.NonPublic);
-                var pairs = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(pairType));
                 foreach (var key in keys)
-                {
-                    var button = buttons[key] = Child(list, key + "Button", typeof(Image), typeof(Button)).GetComponent<Button>();
-                    var pair = Activator.CreateInstance(pairType, (object)button);
-                    pairType.GetField("key").SetValue(pair, key);
-                    pairs.Add(pair);
-                }
-                Set(list.AddComponent<MenuButtonList>(), "m_Pair", pairs);
+                    buttons[key] = Child(list, key + "Button", typeof(Image), typeof(Button)).GetComponent<Button>();
+                Set(list.AddComponent<MenuButtonList>(), "m_Pair", Pairs(keys.Select(k => (k, buttons[k])).ToArray()));
                 list.SetActive(true);
             });
             return buttons;

@@ -1,9 +1,7 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Pelraro.Messaging;
 using Pelraro.Messaging.Request;
 using Pelraro.SolidModel;
@@ -43,20 +41,6 @@ namespace Whispered.Tests
             Set(changer, "maxValue", max);
             Set(changer, "initialValue", initial);
             return changer;
-        }
-
-        /// <summary>The m_Pair list of a StringArgButtonList, as the scene file holds it.</summary>
-        static object Pairs(params (string key, Button btn)[] pairs)
-        {
-            var pairType = typeof(StringArgButtonList).GetNestedType("Pair", BindingFlags.NonPublic);
-            var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(pairType));
-            foreach (var (key, btn) in pairs)
-            {
-                var pair = Activator.CreateInstance(pairType, new object[] { btn });
-                pairType.GetField("key").SetValue(pair, key);
-                list.Add(pair);
-            }
-            return list;
         }
 
         void BootTrainingSelect()

@@ -371,11 +371,6 @@ namespace UnityEngine
             foreach (var mb in Running()) if (mb.m_Started && mb.isActiveAndEnabled) Send(mb, "Update");
         }
 
-        internal static void BehaviourFixedUpdate()
-        {
-            foreach (var mb in Running()) if (mb.m_Started && mb.isActiveAndEnabled) Send(mb, "FixedUpdate");
-        }
-
         internal static void BehaviourLateUpdate()
         {
             foreach (var mb in Running()) if (mb.m_Started && mb.isActiveAndEnabled) Send(mb, "LateUpdate");

@@ -46,7 +46,6 @@ namespace UnityEngine.LowLevel
                     Phase<UnityEngine.PlayerLoop.EarlyUpdate>(
                         Step<UnityEngine.PlayerLoop.EarlyUpdate.UpdatePreloading>(Engine.CompleteLoads)),
                     Phase<UnityEngine.PlayerLoop.FixedUpdate>(
-                        Step<UnityEngine.PlayerLoop.FixedUpdate.ScriptRunBehaviourFixedUpdate>(Engine.BehaviourFixedUpdate),
                         Step<UnityEngine.PlayerLoop.FixedUpdate.ScriptRunDelayedFixedFrameRate>(Engine.DelayedFixedFrameRate)),
                     Phase<UnityEngine.PlayerLoop.PreUpdate>(),
                     Phase<UnityEngine.PlayerLoop.Update>(
@@ -69,11 +68,7 @@ namespace UnityEngine.PlayerLoop
 {
     public struct Initialization { public struct PlayerUpdateTime { } }
     public struct EarlyUpdate { public struct UpdatePreloading { } }
-    public struct FixedUpdate
-    {
-        public struct ScriptRunBehaviourFixedUpdate { }
-        public struct ScriptRunDelayedFixedFrameRate { }
-    }
+    public struct FixedUpdate { public struct ScriptRunDelayedFixedFrameRate { } }
     public struct PreUpdate { }
     public struct Update
     {

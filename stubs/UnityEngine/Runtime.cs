@@ -51,7 +51,6 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float fixedTime { get { return time; } }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
 
@@ -124,7 +123,6 @@ namespace UnityEngine
         public static void Log(object message) { Write(LogType.Log, message); }
         public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args)); }
         public static void LogWarning(object message) { Write(LogType.Warning, message); }
-        public static void LogWarningFormat(string format, params object[] args) { Write(LogType.Warning, string.Format(format, args)); }
         public static void LogError(object message) { Write(LogType.Error, message); }
         public static void LogErrorFormat(string format, params object[] args) { Write(LogType.Error, string.Format(format, args)); }
         public static void LogException(Exception exception) { Write(LogType.Exception, exception); }
@@ -187,8 +185,6 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) { return Typed(key, "int", out var v) ? v.GetInt32() : defaultValue; }
         public static float GetFloat(string key, float defaultValue = 0f) { return Typed(key, "float", out var v) ? v.GetSingle() : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return Typed(key, "string", out var v) ? v.GetString() : defaultValue; }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void Save() { }
     }
 
     public static class Resources
@@ -241,28 +237,21 @@ namespace UnityEngine
         public string text { get { return System.Text.Encoding.UTF8.GetString(m_Bytes); } }
     }
 
-    public class Texture : Object
+    public class Texture2D : Object
     {
-        public int width { get; protected set; }
-        public int height { get; protected set; }
-    }
-
-    public class Texture2D : Texture
-    {
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height) { }
     }
 
     /// <summary>A blank sprite: only its size is known.</summary>
     public sealed class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
         public float pixelsPerUnit { get; private set; } = 100f;
         public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f)); } }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
         {
-            return new Sprite { texture = texture, rect = rect, pixelsPerUnit = pixelsPerUnit };
+            return new Sprite { rect = rect, pixelsPerUnit = pixelsPerUnit };
         }
     }
 
@@ -278,14 +267,11 @@ namespace UnityEngine
     public sealed class AudioClip : Object
     {
         internal const int PlaceholderFrequency = 44100;
-        public int samples { get; private set; }
-        public int frequency { get; private set; }
-        public int channels { get; private set; }
-        public float length { get { return (float)samples / frequency; } }
+        public float length { get; private set; }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+            return new AudioClip { name = name, length = (float)lengthSamples / frequency };
         }
     }
 
@@ -300,7 +286,7 @@ namespace UnityEngine
         public bool loop { get; set; }
         public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
         public bool isPlaying { get; private set; }
-        public float time { get; set; }
+        public float time { get; private set; }
 
         public void Play()
         {
@@ -352,7 +338,7 @@ namespace UnityEngine
     }
 
     /// <summary>The Android Java bridge: every call is recorded; an object result stands for what it names.</summary>
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         public static readonly List<(string Target, string Method, object[] Args)> Calls = new List<(string, string, object[])>();
         internal readonly string m_Name;
@@ -373,8 +359,6 @@ namespace UnityEngine
         {
             return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(name) : default(T);
         }
-
-        public void Dispose() { }
     }
 
     public class AndroidJavaClass : AndroidJavaObject

@@ -19,14 +19,7 @@ namespace UnityEngine.SceneManagement
 
         public int handle { get { return m_Handle; } }
         public string name { get { return Engine.SceneName(m_Handle); } }
-        public bool isLoaded { get { return Engine.LoadedScenes.Contains(this) || m_Handle == -1; } }
         public bool IsValid() { return m_Handle != 0; }
-
-        public GameObject[] GetRootGameObjects()
-        {
-            var scene = this;
-            return Engine.Live().Where(g => g.transform.parent == null && g.scene == scene).ToArray();
-        }
 
         public static bool operator ==(Scene a, Scene b) { return a.m_Handle == b.m_Handle; }
         public static bool operator !=(Scene a, Scene b) { return a.m_Handle != b.m_Handle; }
