@@ -40,10 +40,14 @@ static class Program
         });
         Host.RegisterPrefab("Prefab/SoundManager", () =>
         {
-            var sound = new GameObject();
-            sound.AddComponent<AudioSource>();
-            sound.AddComponent<AudioListener>();
-            sound.AddComponent<SoundManager>();
+            // A listener and one AudioSource each for BGM, SE and voice, set to SoundManager's fields.
+            var sound = new GameObject("SoundManager", typeof(AudioListener), typeof(AudioSource), typeof(AudioSource), typeof(AudioSource));
+            var sources = sound.GetComponents<AudioSource>();
+            var manager = sound.AddComponent<SoundManager>();
+            SetField(manager, "BGMSource", sources[0]);
+            SetField(manager, "SESource", sources[1]);
+            SetField(manager, "VoiceSource", sources[2]);
+            SetField(manager, "Lisner", sound.GetComponent<AudioListener>());
             return sound;
         });
 

@@ -1,7 +1,8 @@
 // Stand-in for DOTween (DG.Tweening) as the game calls it: tweens with a duration, an ease and
 // loops (Restart or Yoyo), their position and full position, active, IsComplete, CompletedLoops and
-// playedOnce; a DOTweenComponent advances them each frame with Time.deltaTime and kills a tween
-// when it completes. Written from the game's calls; it is not DOTween's code.
+// playedOnce, and Rewind (back to the start, paused); a DOTweenComponent advances the tweens that
+// are not paused each frame with Time.deltaTime and kills a tween when it completes. Written from
+// the game's calls; it is not DOTween's code.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -30,6 +31,7 @@ namespace DG.Tweening
         }
 
         public bool active { get; internal set; } = true;
+        internal bool m_Paused;
         public bool playedOnce { get; internal set; }
         /// <summary>Time within the current loop.</summary>
         public float position { get; private set; }
@@ -64,7 +66,7 @@ namespace DG.Tweening
 
         internal void Update(float deltaTime)
         {
-            if (!active) return;
+            if (!active || m_Paused) return;
             if (IsComplete()) { active = false; return; }
             playedOnce = true;
             Goto(fullPosition + deltaTime);
@@ -102,7 +104,7 @@ namespace DG.Tweening
     public static class TweenExtensions
     {
         public static void Kill(this Tween t) { t.active = false; }
-        public static void Rewind(this Tween t) { t.Goto(0f); }
+        public static void Rewind(this Tween t) { t.Goto(0f); t.m_Paused = true; }
     }
 }
 

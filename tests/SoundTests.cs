@@ -22,25 +22,9 @@ namespace Whispered.Tests
         AudioSource bgm, se, voice;
         readonly List<string> requested = new List<string>();
 
-        /// <summary>
-        /// The SoundManager prefab with its three sources assigned to the serialized fields, the
-        /// sound config window prefab, then the start.
-        /// </summary>
+        /// <summary>The sound config window prefab, then the start; the SoundManager's three sources are read back.</summary>
         void Boot()
         {
-            Host.RegisterPrefab("Prefab/SoundManager", () =>
-            {
-                var go = Make("SoundManager", typeof(AudioSource), typeof(AudioListener));
-                bgm = go.GetComponent<AudioSource>();
-                se = go.AddComponent<AudioSource>();
-                voice = go.AddComponent<AudioSource>();
-                var manager = go.AddComponent<SoundManager>();
-                Set(manager, "BGMSource", bgm);
-                Set(manager, "SESource", se);
-                Set(manager, "VoiceSource", voice);
-                Set(manager, "Lisner", go.GetComponent<AudioListener>());
-                return go;
-            });
             Host.RegisterPrefab("SoundConfigWindow", () =>
             {
                 var window = Make("SoundConfigWindow", typeof(SoundConfigWindow));
@@ -55,6 +39,9 @@ namespace Whispered.Tests
             });
             Host.Boot(null);
             Frames(1);
+            bgm = Source("BGMSource");
+            se = Source("SESource");
+            voice = Source("VoiceSource");
         }
 
         IDisposable RecordRequests()

@@ -64,7 +64,7 @@ namespace Whispered.Tests
         }
 
         [Fact]
-        public void StartSettingWithoutTheStageLineMovesToPreTitle()
+        public void StartSettingWithoutTheStageLineMovesToPreTitleWithItsBgmAndVoice()
         {
             var content = Path.Combine(SaveFolder, "content");
             Directory.CreateDirectory(content);
@@ -72,9 +72,15 @@ namespace Whispered.Tests
             File.WriteAllText(Path.Combine(content, "StartSetting"), "Opening first");
             Host.ContentFolder = content;
             PlayerPrefs.SetInt("Team_of_service_accept", 1);
+            Host.RegisterScene("PreTitle", () => Set(Make("PreTitleView").AddComponent<Whispered.View.PreTitleView>(), "BGMFilename", "bgm_opening"));
 
             BootInitializeScene();
             Assert.True(Host.StepUntil(() => ActiveScene == "PreTitle"));
+            // The start's SoundManager plays the BGM and the opening voice on their own sources.
+            Assert.True(Host.StepUntil(() => Source("BGMSource").isPlaying && Source("VoiceSource").isPlaying, 10));
+            Frames(5);
+            Assert.Equal(new[] { "bgm_opening", "PreTitleVoice" }, new[] { Source("BGMSource").clip.name, Source("VoiceSource").clip.name });
+            Assert.True(Source("BGMSource").isPlaying && Source("VoiceSource").isPlaying);
             AssertNoErrors();
         }
     }

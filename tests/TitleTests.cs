@@ -62,17 +62,9 @@ namespace Whispered.Tests
         [Fact]
         public void PreTitlePlaysItsBgmAndTheOpeningVoiceAndClearsTheLoadingWindow()
         {
-            AudioSource bgm = null, voice = null;
-            Host.RegisterPrefab("Prefab/SoundManager", () =>
-            {
-                var go = Make("SoundManager", typeof(AudioListener));
-                bgm = go.AddComponent<AudioSource>();
-                voice = go.AddComponent<AudioSource>();
-                Set(Set(go.AddComponent<SoundManager>(), "BGMSource", bgm), "VoiceSource", voice);
-                return go;
-            });
             Host.RegisterScene("PreTitle", () => Set(Make("PreTitleView").AddComponent<PreTitleView>(), "BGMFilename", "bgm_opening"));
             MoveTo("PreTitle");
+            AudioSource bgm = Source("BGMSource"), voice = Source("VoiceSource");
 
             Assert.True(Host.StepUntil(() => bgm.isPlaying && voice.isPlaying, 10));
             Assert.Equal("bgm_opening", bgm.clip.name);

@@ -126,6 +126,10 @@ namespace Whispered.Tests
             Assert.True(rewind.keepWaiting);
             tween.Rewind();
             Assert.False(rewind.keepWaiting);
+            // A rewound tween is paused: it stays at the start.
+            Frames(3);
+            Assert.False(rewind.keepWaiting);
+            Assert.Equal(0f, tween.position);
 
             var loops = tweener.DOColor(1, Color.red, 0.2f).SetLoops(3);
             var elapsed = new DOTweenCYInstruction.WaitForElapsedLoops(loops, 2);
