@@ -104,6 +104,7 @@ namespace SimpleJSON
 
     public class JSONNull : JSONNode
     {
+        public static JSONNull CreateOrGet() { return new JSONNull(); }
         public override bool IsNull { get { return true; } }
         public override string Value { get { return "null"; } }
         public override void Write(Utf8JsonWriter writer) { writer.WriteNullValue(); }

@@ -27,7 +27,7 @@ namespace Whispered.Tests
         Animator cutinAnimator;
         GameObject myTurn, enemyTurn;
         BattleCharacterRender myRender, enemyRender;
-        Image activeIcon;
+        Image activeIcon, loadIcon;
         TurnCharacter[] waitIcons;
         int cutins, turns;
         Action everyFrame;
@@ -82,6 +82,7 @@ namespace Whispered.Tests
                 Set(list.AddComponent<MenuButtonList>(), "m_Pair", Pairs(("Battle", battleKey)));
             });
             Host.RegisterScene("Battle", BuildBattleScene);
+            TurnGenerator.Instance.DestroyBattle(); // as in a new run: no turns yet
             Host.Boot("Top");
             battleKey.onClick.Invoke();
             Assert.True(Host.StepUntil(() => ActiveScene == "Battle", 10));
@@ -89,6 +90,10 @@ namespace Whispered.Tests
 
         void BuildBattleScene()
         {
+            // Turn icons active from the load on, before the turns are made: one with and one without its Image.
+            loadIcon = Make("IconFromLoad", typeof(Image)).GetComponent<Image>();
+            Set(loadIcon.gameObject.AddComponent<TurnCharacterList>(), "ActiveCharacter", loadIcon);
+            Make("IconWithoutImage", typeof(TurnCharacterList));
             var ui = Make("BattleUI");
             ui.SetActive(false);
             (attack, guard, cs, auto, menu) = (UIButton(ui, "Attack"), UIButton(ui, "Guard"), UIButton(ui, "ChargeSkill"), UIButton(ui, "Auto"), UIButton(ui, "Menu"));
@@ -190,6 +195,7 @@ namespace Whispered.Tests
             Assert.Equal(("Aya", "Horkeukamui"), (Text(myRender, "CharacterName"), Text(enemyRender, "CharacterName")));
             Assert.Equal(BattleResourceManager.Instance.EnemyFg, Part<Image>(enemyRender, "CharacterImage").sprite);
             Assert.Equal(BattleResourceManager.Instance.MyIcon, activeIcon.sprite);
+            Assert.Equal(activeIcon.sprite, loadIcon.sprite);
             Assert.False(cutins == 0 || myTurn.activeInHierarchy || enemyTurn.activeInHierarchy);
             for (int i = 0; i < 6; i++)
                 Assert.Equal(BattleResourceManager.Instance.GetCharacterIcon(TurnGenerator.Instance.Turns[i].moveCharacter), waitIcons[i].GetComponent<Image>().sprite);
@@ -207,12 +213,20 @@ namespace Whispered.Tests
             Assert.True(Play(() => damageText.text != ""));
             Assert.Equal((hp - Enemy.HP).ToString(), damageText.text);
             Assert.Contains("voice_player2_attack", sounds);
-            Assert.Contains(Object.FindObjectsOfType<Transform>(), t => t.name == "eff_weapon_slash(Clone)");
+            Assert.Equal(new Vector3(0f, 200f, -1500f), Object.FindObjectsOfType<Transform>().Single(t => t.name == "eff_weapon_slash(Clone)").position);
             Frames(2);
             Assert.NotEqual(Vector3.zero, damageText.GetComponent<CharTweener>().GetOffset(0));
             Assert.True(Play(() => damageText.text == ""));
             Assert.Equal(cp + 10, Me.CP);
             AssertBarsFollow(enemyRender, Enemy);
+            AssertBarsFollow(myRender, Me);
+            // A hidden render leaves its bars alone, and shows the values again once shown.
+            myRender.gameObject.SetActive(false);
+            Me.AddCP(5);
+            Frames(2);
+            Assert.Equal(cp + 10 + "%", Text(myRender, "CPText"));
+            myRender.gameObject.SetActive(true);
+            Frames(1);
             AssertBarsFollow(myRender, Me);
             Assert.True(Play(PlayerTurn));
 

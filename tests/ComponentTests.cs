@@ -122,7 +122,7 @@ namespace Whispered.Tests
         }
 
         [Fact]
-        public void ImageAutoScalerSizesToTheSpriteBoundsOnceItHasASprite()
+        public void ImageAutoScalerSizesToTheSpritePixelsOnceItHasASprite()
         {
             var go = Make("Icon", typeof(ImageAutoScaler));
             var rect = (RectTransform)go.transform;
@@ -132,7 +132,7 @@ namespace Whispered.Tests
 
             go.GetComponent<Image>().sprite = Sprite.Create(new Texture2D(200, 100), new Rect(0f, 0f, 200f, 100f), Vector2.zero, 100f);
             Frames(1);
-            Assert.Equal(new Vector2(2f, 1f), rect.sizeDelta);
+            Assert.Equal(new Vector2(200f, 100f), rect.sizeDelta);
             AssertNoErrors();
         }
 

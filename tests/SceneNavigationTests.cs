@@ -3,6 +3,8 @@ using System.Linq;
 using Pelraro;
 using Pelraro.Messaging;
 using Pelraro.Messaging.Request;
+using Pelraro.Messaging.Response;
+using UniRx;
 using UnityEngine;
 using Whispered.View.Top;
 using Xunit;
@@ -60,6 +62,26 @@ namespace Whispered.Tests
             Messenger.Publish(new SceneOperationRequest("Menu", SceneOperation.Unload));
             Assert.True(Host.StepUntil(() => LoadedScenes.Length == 1));
             Assert.Equal(new[] { "Top" }, LoadedScenes);
+            AssertNoErrors();
+        }
+
+        [Fact]
+        public void ARequestEndsOnItsOwnReplyPublishedAFrameLaterAfterAnotherRequestersReply()
+        {
+            Host.Boot(null);
+            var request = new InstanceRequest("AnsweredLater", this);
+            using (Messenger.Receive<InstanceRequest>().Where(r => r == request).DelayFrame(1).Subscribe(r =>
+            {
+                Messenger.Publish(new InstanceResponse(new InstanceRequest("AnsweredLater", new object()), "other"));
+                Messenger.Publish(new InstanceResponse(r, "mine"));
+            }))
+            {
+                var instance = Messenger.InstanceRequest(request);
+                var once = Messenger.RequestOnceTime<InstanceRequest, InstanceResponse>(request);
+                Frames(3);
+                Assert.True(instance.IsCompleted && once.IsCompleted);
+                Assert.Equal("mine", instance.Result.GetRequestObject(this));
+            }
             AssertNoErrors();
         }
     }

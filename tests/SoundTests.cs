@@ -233,6 +233,7 @@ namespace Whispered.Tests
         {
             Boot();
             Bgm(SoundEvent.PlayNow, "bgm_top");
+            se.loop = true; // left on by an earlier clip: an SE request plays once all the same
             Messenger.Publish(SoundManagementRequest.CreateSERequest("se_ping"));
             Messenger.Publish(SoundManagementRequest.CreateVoiceRequest("voice_player1_turn"));
             Assert.True(Host.StepUntil(() => Playing(bgm, "bgm_top") && Playing(se, "se_ping") && Playing(voice, "voice_player1_turn"), 10));

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Pelraro;
 using Pelraro.Messaging;
 using Pelraro.Messaging.Request;
@@ -102,6 +103,9 @@ namespace Whispered.Tests
             Assert.True(Host.StepUntil(() => !LoadingWindowManager.Instance.gameObject.activeSelf, 10));
             Assert.Equal("bg_title", background.sprite.name);
             Assert.Equal("logo_title", logo.sprite.name);
+            // A title model built after another model's static constructor set the shared file path.
+            typeof(AbstractModel).GetProperty("FilePath", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, "TopModel");
+            Assert.Equal("bg_title", new Whispered.Model.Master.Setting.TitleModel().BackgroundFilename);
 
             title.OnCkilcScreen();
             Assert.Equal(new[] { "CharacterMake Move" }, LastSceneRequest());

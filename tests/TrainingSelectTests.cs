@@ -139,6 +139,10 @@ namespace Whispered.Tests
             Frames(9);
             Assert.False(figureCamera.gameObject.activeSelf);
             Assert.True(Host.StepUntil(() => figureCamera.gameObject.activeSelf, 10));
+            // The same exercise again moves the figure again.
+            squatButton.onClick.Invoke();
+            Frames(1);
+            Assert.Equal(new[] { "Squat", "Squat" }, figure.Triggers);
 
             view.OnClickDecide();
             Assert.Equal("Squat", TrainingViewModel().TrainingMotion);
@@ -212,6 +216,10 @@ namespace Whispered.Tests
             Assert.Equal(new[] { false, false, true }, toggles.Select(t => t.gameObject.activeSelf));
             Assert.Equal((true, "カウント"), (toggles[2].isOn, detection.SelectValue));
             Assert.Equal(2, ModelManager.Instance.GetTrainingSetting("SideElbowBridge").DetectionMethod);
+            // With every toggle hidden, no method is selected.
+            detection.SetToggleActiveStatus(new int[0]);
+            Frames(2);
+            Assert.Equal("", detection.SelectValue);
             AssertNoErrors();
         }
 

@@ -119,14 +119,14 @@ namespace Whispered.Tests
                 var root = Make("TrainingPrefab");
                 var touchGo = Child(root, "Touch", typeof(TextMeshProUGUI), typeof(TouchCounter), typeof(CountText), typeof(CountSoundPlayer), typeof(TouchDetectionSettingSetter), typeof(Button));
                 touch = touchGo.GetComponent<TouchCounter>();
-                touchText = Shown<CountText>(touchGo);
+                touchText = touchGo.GetComponent<TextMeshProUGUI>(); // CountText looks its text up itself
                 touchSetter = Set(touchGo.GetComponent<TouchDetectionSettingSetter>(), "touchCounter", touch);
                 touchGo.GetComponent<Button>().onClick.AddListener(touch.OnClick);
                 var tiltGo = Child(root, "Tilt", typeof(RectTransform), typeof(Canvas));
                 tilt = EdgeObject(tiltGo, typeof(AccelerationAngreTranslate));
                 Set(Set(Set(tilt, "roundTripVertical", true).GetComponent<AccelerationAngreTranslate>(), "startAngleAllowances", 9), "endAngleAllowances", 9);
                 var timeGo = Child(root, "Time", typeof(TextMeshProUGUI), typeof(TimeCounter), typeof(TimeCountText), typeof(TimeCountSoundPlayer));
-                timeText = Shown<TimeCountText>(timeGo);
+                timeText = timeGo.GetComponent<TextMeshProUGUI>(); // and so does TimeCountText
                 foreach (var method in new[] { touchGo, tiltGo, timeGo }) method.SetActive(false);
                 var controller = root.AddComponent<TrainingController>();
                 Set(Set(Set(controller, "_ViewModelClassName", VM), "DetectionMethod", new[] { touchGo, tiltGo, timeGo }), "Horkeukamui", Child(root, "Horkeukamui"));

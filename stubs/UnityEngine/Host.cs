@@ -195,21 +195,26 @@ namespace UnityEngine
         {
             if (!go.activeInHierarchy || go.m_Deferred) return;
             foreach (var mb in go.m_Components.OfType<MonoBehaviour>().ToList())
-            {
-                if (mb.m_Destroyed) continue;
-                if (!mb.m_Awoken)
-                {
-                    mb.m_Awoken = true;
-                    Send(mb, "Awake");
-                }
-                if (!go.activeInHierarchy) return;
-                if (mb.enabled && !mb.m_OnEnableCalled && !mb.m_Destroyed)
-                {
-                    mb.m_OnEnableCalled = true;
-                    Send(mb, "OnEnable");
-                }
-            }
+                if (!Wake(mb)) return;
             foreach (var child in go.transform.m_Children.ToList()) Activate(child.gameObject);
+        }
+
+        /// <summary>Awake, then OnEnable, of one behaviour of an active object; false once the object went inactive.</summary>
+        internal static bool Wake(MonoBehaviour mb)
+        {
+            if (mb.m_Destroyed) return true;
+            if (!mb.m_Awoken)
+            {
+                mb.m_Awoken = true;
+                Send(mb, "Awake");
+            }
+            if (!mb.gameObject.activeInHierarchy) return false;
+            if (mb.enabled && !mb.m_OnEnableCalled && !mb.m_Destroyed)
+            {
+                mb.m_OnEnableCalled = true;
+                Send(mb, "OnEnable");
+            }
+            return true;
         }
 
         internal static void Deactivate(GameObject go)

@@ -166,8 +166,12 @@ namespace UnityEngine
                     if (t != null && GetComponent(t) == null) AddComponent(t);
             var c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
-            if (c is MonoBehaviour mb) Engine.RegisterBehaviour(mb);
-            if (activeInHierarchy && !m_Deferred) Engine.Activate(this);
+            if (c is MonoBehaviour mb)
+            {
+                Engine.RegisterBehaviour(mb);
+                // Like Unity, only the added component wakes here.
+                if (activeInHierarchy && !m_Deferred) Engine.Wake(mb);
+            }
             return c;
         }
 

@@ -61,7 +61,7 @@ namespace Pelraro.Counter
         protected virtual void OnEnable()
         {
             // 初期化
-            Count.Value = 0;
+            Count.Value = InitializeCount;
             if (_countObserver == null)
             {
                 _countObserver = Initialize().Publish();

@@ -48,8 +48,8 @@ namespace Pelraro.Messaging {
                 disposable.Dispose();
                 return result; 
             }
-            // Awaiting the observable waits for it to complete, not for its next value.
-            result = await receiver;
+            // First completes on the next reply, so a reply published later ends the wait.
+            result = await receiver.First();
             disposable.Dispose();
             return result;
         }
@@ -67,7 +67,7 @@ namespace Pelraro.Messaging {
                 !result.IsRequest(messageObject.Requester)) {
                     Debug.Log($"roop : result {result}");
                     result = 
-                        await receiver;
+                        await receiver.First(r => r.IsRequest(messageObject.Requester));
             }
             disposable.Dispose();
             return result;

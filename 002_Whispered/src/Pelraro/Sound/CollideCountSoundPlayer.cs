@@ -39,7 +39,7 @@ namespace Pelraro.Sound
             while (Counter.CountObserver == null) yield return null;
 
             NowCouunt = 0;
-            Counter.CountObserver.Subscribe(async count=>
+            Counter.CountObserver.TakeUntilDisable(this).Subscribe(async count=>
             {
                 // Counts are truncated to int, so only changes in the whole-number value are
                 // announced. For example, 1.2 followed by 1.9 gives a single "1".

@@ -45,6 +45,7 @@ namespace Pelraro.Sound
             NowCouunt = 0;
 
             Counter.CountObserver
+                .TakeUntilDisable( this )
                 .Subscribe( async count => {
                     // Counts are truncated to int and only a change is voiced, so many events
                     // within one whole number play once.

@@ -64,6 +64,7 @@ namespace Pelraro.Sound
             // counted as a change.
             NowCouunt = Counter.InitializeCount;
             Counter.CountObserver
+                .TakeUntilDisable( this )
                 .Subscribe( time => {
                     if ( (int)time != NowCouunt ) {
                         NowCouunt = (int)time;

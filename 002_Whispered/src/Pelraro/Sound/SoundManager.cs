@@ -94,9 +94,7 @@ namespace Pelraro.Sound
                     break;
                 case SoundChannel.SE:
                     SESource.Stop();
-                    // This sets loop on the voice source, not the SE source, so SE keeps whatever
-                    // loop value it already had.
-                    VoiceSource.loop = false;
+                    SESource.loop = false;
                     SESource.clip = req.Clip;
                     SESource.Play();
                     break;

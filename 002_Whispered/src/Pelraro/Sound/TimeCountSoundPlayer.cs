@@ -41,6 +41,7 @@ namespace Pelraro.Sound
             // changes in whole seconds are.
             NowCouunt = Counter.InitializeCount;
             Counter.CountObserver
+                .TakeUntilDisable( this )
                 .Subscribe( async time => {
                     // Casting to int truncates, so 21.9 becomes 21 and a voice plays once per
                     // whole-number boundary crossed.

@@ -20,15 +20,12 @@ namespace Pelraro.Text
         private int NowCouunt = -1;
 
         /// <summary>
-        /// TextMeshPro must already be assigned here; the lookup in Regist runs only after this
-        /// line.
+        /// The text is reset in Regist, once its lookup has found TextMeshPro.
         /// </summary>
         void OnEnable()
         {
-            // 0で初期化
-            TextMeshPro.text = "0";
-            // Each enable starts another coroutine and subscription. AddTo(this) disposes them
-            // only when this object is destroyed.
+            // Each enable starts another coroutine and subscription, which lasts until this
+            // object is disabled.
             StartCoroutine(Regist());
         }
 
@@ -42,6 +39,8 @@ namespace Pelraro.Text
                 TextMeshPro = GetComponent<TextMeshProUGUI>();
                 while (TextMeshPro == null) yield return null;
             }
+            // 0で初期化
+            TextMeshPro.text = "0";
 
             if (!Counter)
             {
@@ -54,6 +53,7 @@ namespace Pelraro.Text
             // Reached only once CountObserver exists, which is checked once per frame.
             NowCouunt = 0;
             Counter.CountObserver
+                .TakeUntilDisable(this)
                 .Subscribe(count =>
                 {
                     NowCouunt = (int)count;

@@ -19,8 +19,6 @@ namespace Pelraro.Text
         private int NowCouunt = -1;
         void OnEnable()
         {
-            // 0で初期化
-            TextMeshPro.text = "0";
             StartCoroutine(Regist());
         }
 
@@ -34,6 +32,8 @@ namespace Pelraro.Text
                 TextMeshPro = GetComponent<TextMeshProUGUI>();
                 while (TextMeshPro == null) yield return null;
             }
+            // 0で初期化
+            TextMeshPro.text = "0";
 
             // Unity does not serialize an interface-typed field, so this lookup sets Counter. This
             // is a plain reference check, unlike the Unity object checks above.
@@ -47,6 +47,7 @@ namespace Pelraro.Text
 
             NowCouunt = 0;
             Counter.CountObserver
+                .TakeUntilDisable(this)
                 .Subscribe(count =>
                 {
                     NowCouunt = (int)count;

@@ -110,7 +110,7 @@ namespace Pelraro.Text
             if ( FadeInSec > 0 )
                 TextMeshPro.alpha = Mathf.SmoothStep( 0f, 1f, (ElapsedTime / FadeInSec) );
             else
-                TextMeshPro.alpha = 0f;
+                TextMeshPro.alpha = 1f;
 
             if ( ElapsedTime > FadeInSec ) {
                 ElapsedTime = 0f;

@@ -21,9 +21,6 @@ namespace Pelraro.Text
 
         void OnEnable()
         {
-            // 空文字で初期化
-            // 値のリセットが面倒な場合、空文字で登録時にinitializeCountを登録する手間を省くため
-            TextMeshPro.text = string.Empty;
             StartCoroutine(Regist());
         }
 
@@ -37,6 +34,9 @@ namespace Pelraro.Text
                 TextMeshPro = GetComponent<TextMeshProUGUI>();
                 while (TextMeshPro == null) yield return null;
             }
+            // 空文字で初期化
+            // 値のリセットが面倒な場合、空文字で登録時にinitializeCountを登録する手間を省くため
+            TextMeshPro.text = string.Empty;
 
             if (!TimeCounter)
             {
@@ -49,6 +49,7 @@ namespace Pelraro.Text
             // Records InitializeCount, but the text stays empty until the first value arrives.
             NowCouunt = TimeCounter.InitializeCount;
             TimeCounter.CountObserver
+                .TakeUntilDisable(this)
                 .Subscribe(time =>
                 {
                     NowCouunt = (int)time;

@@ -19,9 +19,8 @@ namespace Pelraro.UI
             // Without a sprite, the current size is kept.
             if (image.sprite == null) return;
 
-            // Bounds are in world units (pixels divided by pixels per unit), so a 200px sprite at
-            // 100 per unit gives 2. This runs every frame.
-            Vector2 size = new Vector2(image.sprite.bounds.size.x, image.sprite.bounds.size.y);
+            // The sprite's size in pixels, as the UI lays it out. This runs every frame.
+            Vector2 size = new Vector2(image.sprite.rect.width, image.sprite.rect.height);
             RectTransform rectTransform = (RectTransform)gameObject.transform;
             rectTransform.sizeDelta = size;
         }

@@ -100,7 +100,7 @@ namespace Pelraro.UI
             }
             else
             {
-                image.color = new Color(red, green, blue, 0);
+                image.color = new Color(red, green, blue, 1);
             }
 
             if (ElapsedTime > FadeInSec)

@@ -45,12 +45,13 @@ namespace Pelraro.UI
         {
             if(!toggleGroup.isActiveAndEnabled)
             {
-                // An inactive or disabled group yields an empty string, not null.
+                // An inactive or disabled group, or one with no toggle on, yields an empty string,
+                // not null.
                 SelectValue = "";
             }
             else
                 SelectValue = toggleGroup.ActiveToggles()
-                               .First().GetComponentsInChildren<TextMeshProUGUI>().First().text;
+                               .FirstOrDefault()?.GetComponentsInChildren<TextMeshProUGUI>().First().text ?? "";
         }
 
         /// <summary>

@@ -74,11 +74,11 @@ namespace Pelraro.UI
                     })
                 .AddTo(this);
                     
-            // 値の初期化
-            Value = initialValue;
-            
             LeftButton.gameObject.SetActive(true);
             RightButton.gameObject.SetActive(true);
+
+            // 値の初期化. The setter then hides the button of a limit that the value sits on.
+            Value = initialValue;
         }
 
         private void OnEnable()

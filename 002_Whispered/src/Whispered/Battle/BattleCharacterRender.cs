@@ -50,9 +50,9 @@ namespace Whispered.Battle
             CPBarReDraw(0);
             CharacterName.text = character.Name;
             CharacterImage.sprite = BattleResourceManager.Instance.GetCharacterFg(character);
-            // These subscriptions are not disposed, so each re-enable adds another.
-            character.ReactiveHP.ObserveEveryValueChanged(t=>t.Value).Subscribe(HPBarReDraw);
-            character.ReactiveCP.ObserveEveryValueChanged(t=>t.Value).Subscribe(CPBarReDraw);
+            // These subscriptions end when this object is disabled, and each enable makes them again.
+            character.ReactiveHP.ObserveEveryValueChanged(t=>t.Value).TakeUntilDisable(this).Subscribe(HPBarReDraw);
+            character.ReactiveCP.ObserveEveryValueChanged(t=>t.Value).TakeUntilDisable(this).Subscribe(CPBarReDraw);
         }
 
         void HPBarReDraw(int value){

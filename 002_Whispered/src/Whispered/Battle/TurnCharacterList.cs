@@ -15,8 +15,7 @@ namespace Whispered.Battle
 
         void Start()
         {
-            // With no target Image the subscription is never made, but OnEnable still writes to
-            // it.
+            // With no target Image the subscription is never made.
             if(ActiveCharacter==null)return;
                 // 次の行動キャラクターを表示
                 BattleManager.Instance.ReactiveMovingCharacter
@@ -32,8 +31,9 @@ namespace Whispered.Battle
         }
         void OnEnable()
         {
-            // Shows the head of the queue on enable; this requires TurnGenerator to have filled
-            // Turns already, or index 0 throws.
+            // Shows the head of the queue on enable, once TurnGenerator has filled Turns; before
+            // that, the subscription in Start shows the moving character.
+            if(ActiveCharacter==null || TurnGenerator.Instance.Turns.Count==0)return;
             ActiveCharacter.sprite = BattleResourceManager.Instance.GetCharacterIcon(TurnGenerator.Instance.Turns[0].moveCharacter);
         }
     }

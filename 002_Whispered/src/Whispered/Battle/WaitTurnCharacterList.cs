@@ -8,8 +8,7 @@ namespace Whispered.Battle
     public class WaitTurnCharacterList : MonoBehaviour
     {
         /// <summary>
-        /// Shows the next six turns. DrawIcons indexes Turns by the length of this array, so Turns
-        /// must hold at least that many entries.
+        /// Shows the next six turns, or as many as Turns holds.
         /// </summary>
         [SerializeField]
         TurnCharacter[] CharacterList = new TurnCharacter[6];
@@ -20,6 +19,7 @@ namespace Whispered.Battle
             this.DrawIcons();
             // The icons are redrawn whenever a turn is added to the queue.
             TurnGenerator.Instance.Turns.ObserveAdd()
+                .TakeUntilDisable(this)
                 .Subscribe(this.DrawIcons)
                 .AddTo(this);
         }
@@ -31,7 +31,8 @@ namespace Whispered.Battle
 
         private void DrawIcons()
         {
-            for (int i = 0; i < CharacterList.Length; i++)
+            // While TurnGenerator refills the queue, only the turns already in it are drawn.
+            for (int i = 0; i < CharacterList.Length && i < TurnGenerator.Instance.Turns.Count; i++)
             {
                 CharacterList[i].SetImage(BattleResourceManager.Instance.GetCharacterIcon(TurnGenerator.Instance.Turns[i].moveCharacter));
             }

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Collections.Generic;
+using System.Globalization;
 using UniRx;
 using Whispered.Model.User.Player;
 using Whispered.Model.User.Training;
@@ -113,9 +114,10 @@ namespace Whispered.Model
         {
             System.Type propType = property.PropertyType;
 
+            // A null value is written as JSON null, which Load skips.
+            if (property.GetValue(this) == null) return JSONNull.CreateOrGet();
 
-            // Only types that derive from AbstractModel match here. A null value makes
-            // model.Serialize() throw.
+            // Only types that derive from AbstractModel match here.
             if (propType.IsSubclassOf(typeof(AbstractModel)))
             {
                 AbstractModel model = (AbstractModel)property.GetValue(this);
@@ -136,11 +138,21 @@ namespace Whispered.Model
                 return jsonArray;
 
             }
+            else if (property.GetValue(this) is System.Array array)
+            {
+                // Arrays are written as a JSON array of their elements' texts, which Load reads back.
+                JSONArray jsonArray = new JSONArray();
+                foreach (object item in array)
+                {
+                    jsonArray.Add(new JSONString(System.Convert.ToString(item, CultureInfo.InvariantCulture)));
+                }
+                return jsonArray;
+            }
             else
             {
-                // Every other type is stored as its ToString() text, so an int 30 is written as
-                // "30". The As* accessors convert it back on load.
-                return new JSONString(property.GetValue(this).ToString());
+                // Every other type is stored as its invariant-culture text, so an int 30 is written
+                // as "30". The As* accessors convert it back on load.
+                return new JSONString(System.Convert.ToString(property.GetValue(this), CultureInfo.InvariantCulture));
             }
         }
         protected virtual void Load()
@@ -191,9 +203,7 @@ namespace Whispered.Model
 
             FieldInfo[] fields = type.GetFields();
 
-            // The filter runs over this new list and not over the fields array, so the result is
-            // always empty and SetFields never assigns anything.
-            List<FieldInfo> serialaizedProperties = new List<FieldInfo>();
+            List<FieldInfo> serialaizedProperties = new List<FieldInfo>(fields);
 
             IEnumerable<FieldInfo> serializedFields = serialaizedProperties.Where(field =>
             {
@@ -244,7 +254,7 @@ namespace Whispered.Model
 
                 JSONNode valueNode = json[propertyName];
 
-                if (valueNode == null || valueNode.IsNull || valueNode.AsObject == null)
+                if (valueNode == null || valueNode.IsNull)
                 {
                     continue;
                 }
@@ -262,39 +272,38 @@ namespace Whispered.Model
         }
 
         /// <summary>
-        /// Handles only primitives, strings and arrays of them. For any other type the JSON value
-        /// is silently ignored. Read-only properties cannot be set this way.
+        /// Handles only primitives, strings and arrays of them, plain or in a ReactiveProperty. For
+        /// any other type the JSON value is silently ignored. Other read-only properties cannot be
+        /// set this way.
         /// </summary>
         protected void SetPropertyDefault(JSONNode json, PropertyInfo property)
         {
             var propertyType = property.PropertyType;
 
 
-            // For the ReactiveProperty types, SetValue receives a plain value that is not a
-            // ReactiveProperty, so reflection rejects it.
             if (propertyType == typeof(int) || propertyType == typeof(ReactiveProperty<int>))
             {
-                property.SetValue(this, json.AsInt);
+                SetPropertyValue(property, json.AsInt);
             }
             else if (propertyType == typeof(long) || propertyType == typeof(ReactiveProperty<long>))
             {
-                property.SetValue(this, json.AsLong);
+                SetPropertyValue(property, json.AsLong);
             }
             else if (propertyType == typeof(float) || propertyType == typeof(ReactiveProperty<float>))
             {
-                property.SetValue(this, json.AsFloat);
+                SetPropertyValue(property, json.AsFloat);
             }
             else if (propertyType == typeof(double) || propertyType == typeof(ReactiveProperty<double>))
             {
-                property.SetValue(this, json.AsDouble);
+                SetPropertyValue(property, json.AsDouble);
             }
             else if (propertyType == typeof(bool) || propertyType == typeof(ReactiveProperty<bool>))
             {
-                property.SetValue(this, json.AsBool);
+                SetPropertyValue(property, json.AsBool);
             }
             else if (propertyType == typeof(string) || propertyType == typeof(ReactiveProperty<string>))
             {
-                property.SetValue(this, json.Value);
+                SetPropertyValue(property, json.Value);
             }
 
             else if (propertyType == typeof(int[]) || propertyType == typeof(ReactiveProperty<int[]>))
@@ -306,7 +315,7 @@ namespace Whispered.Model
                 {
                     list.Add(childNode.AsInt);
                 }
-                property.SetValue(this, list.ToArray());
+                SetPropertyValue(property, list.ToArray());
             }
             else if (propertyType == typeof(long[]) || propertyType == typeof(ReactiveProperty<long[]>))
             {
@@ -315,7 +324,7 @@ namespace Whispered.Model
                 {
                     list.Add(childNode.AsLong);
                 }
-                property.SetValue(this, list.ToArray());
+                SetPropertyValue(property, list.ToArray());
             }
             else if (propertyType == typeof(float[]) || propertyType == typeof(ReactiveProperty<float[]>))
             {
@@ -324,7 +333,7 @@ namespace Whispered.Model
                 {
                     list.Add(childNode.AsFloat);
                 }
-                property.SetValue(this, list.ToArray());
+                SetPropertyValue(property, list.ToArray());
             }
             else if (propertyType == typeof(double[]) || propertyType == typeof(ReactiveProperty<double[]>))
             {
@@ -333,7 +342,7 @@ namespace Whispered.Model
                 {
                     list.Add(childNode.AsDouble);
                 }
-                property.SetValue(this, list.ToArray());
+                SetPropertyValue(property, list.ToArray());
             }
             else if (propertyType == typeof(bool[]) || propertyType == typeof(ReactiveProperty<bool[]>))
             {
@@ -342,7 +351,7 @@ namespace Whispered.Model
                 {
                     list.Add(childNode.AsBool);
                 }
-                property.SetValue(this, list.ToArray());
+                SetPropertyValue(property, list.ToArray());
             }
             else if (propertyType == typeof(string[]) || propertyType == typeof(ReactiveProperty<string[]>))
             {
@@ -351,7 +360,7 @@ namespace Whispered.Model
                 {
                     list.Add(childNode.Value);
                 }
-                property.SetValue(this, list.ToArray());
+                SetPropertyValue(property, list.ToArray());
             }
         }
         protected void SetFieldDefault(JSONNode json, FieldInfo field)
@@ -361,27 +370,27 @@ namespace Whispered.Model
 
             if (fieldType == typeof(int) || fieldType == typeof(ReactiveProperty<int>))
             {
-                field.SetValue(this, json.AsInt);
+                SetFieldValue(field, json.AsInt);
             }
             else if (fieldType == typeof(long) || fieldType == typeof(ReactiveProperty<long>))
             {
-                field.SetValue(this, json.AsLong);
+                SetFieldValue(field, json.AsLong);
             }
             else if (fieldType == typeof(float) || fieldType == typeof(ReactiveProperty<float>))
             {
-                field.SetValue(this, json.AsFloat);
+                SetFieldValue(field, json.AsFloat);
             }
             else if (fieldType == typeof(double) || fieldType == typeof(ReactiveProperty<double>))
             {
-                field.SetValue(this, json.AsDouble);
+                SetFieldValue(field, json.AsDouble);
             }
             else if (fieldType == typeof(bool) || fieldType == typeof(ReactiveProperty<bool>))
             {
-                field.SetValue(this, json.AsBool);
+                SetFieldValue(field, json.AsBool);
             }
             else if (fieldType == typeof(string) || fieldType == typeof(ReactiveProperty<string>))
             {
-                field.SetValue(this, json.Value);
+                SetFieldValue(field, json.Value);
             }
 
             else if (fieldType == typeof(int[]) || fieldType == typeof(ReactiveProperty<int[]>))
@@ -391,7 +400,7 @@ namespace Whispered.Model
                 {
                     list.Add(childNode.AsInt);
                 }
-                field.SetValue(this, list.ToArray());
+                SetFieldValue(field, list.ToArray());
             }
             else if (fieldType == typeof(long[]) || fieldType == typeof(ReactiveProperty<long[]>))
             {
@@ -400,7 +409,7 @@ namespace Whispered.Model
                 {
                     list.Add(childNode.AsLong);
                 }
-                field.SetValue(this, list.ToArray());
+                SetFieldValue(field, list.ToArray());
             }
             else if (fieldType == typeof(float[]) || fieldType == typeof(ReactiveProperty<float[]>))
             {
@@ -409,7 +418,7 @@ namespace Whispered.Model
                 {
                     list.Add(childNode.AsFloat);
                 }
-                field.SetValue(this, list.ToArray());
+                SetFieldValue(field, list.ToArray());
             }
             else if (fieldType == typeof(double[]) || fieldType == typeof(ReactiveProperty<double[]>))
             {
@@ -418,7 +427,7 @@ namespace Whispered.Model
                 {
                     list.Add(childNode.AsDouble);
                 }
-                field.SetValue(this, list.ToArray());
+                SetFieldValue(field, list.ToArray());
             }
             else if (fieldType == typeof(bool[]) || fieldType == typeof(ReactiveProperty<bool[]>))
             {
@@ -427,7 +436,7 @@ namespace Whispered.Model
                 {
                     list.Add(childNode.AsBool);
                 }
-                field.SetValue(this, list.ToArray());
+                SetFieldValue(field, list.ToArray());
             }
             else if (fieldType == typeof(string[]) || fieldType == typeof(ReactiveProperty<string[]>))
             {
@@ -436,8 +445,26 @@ namespace Whispered.Model
                 {
                     list.Add(childNode.Value);
                 }
-                field.SetValue(this, list.ToArray());
+                SetFieldValue(field, list.ToArray());
             }
+        }
+        /// <summary>
+        /// A ReactiveProperty member keeps its instance, so its subscribers stay, and gets the
+        /// value as its Value.
+        /// </summary>
+        void SetPropertyValue(PropertyInfo property, object value)
+        {
+            if (property.PropertyType.IsGenericType && property.PropertyType.GetGenericTypeDefinition() == typeof(ReactiveProperty<>))
+                property.PropertyType.GetProperty("Value").SetValue(property.GetValue(this), value);
+            else
+                property.SetValue(this, value);
+        }
+        void SetFieldValue(FieldInfo field, object value)
+        {
+            if (field.FieldType.IsGenericType && field.FieldType.GetGenericTypeDefinition() == typeof(ReactiveProperty<>))
+                field.FieldType.GetProperty("Value").SetValue(field.GetValue(this), value);
+            else
+                field.SetValue(this, value);
         }
         /// <summary>
         /// A new method list is built for every member. If more than one overload matches the name,

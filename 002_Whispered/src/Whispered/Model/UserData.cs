@@ -6,14 +6,14 @@ using Whispered;
 namespace Whispered.Model {
     public class UserData : AbstractModel, IModel {
         static UserData() {
-            // Sets the shared file path used by the save and load helpers.
+            // Sets the shared file path; the constructor and Save name their file themselves.
             FilePath = "UserData";
         }
 
         public UserData() {
             // Loads the saved stats when a save exists, otherwise starts from defaults.
             if(FileManager.Exists("UserData")) {
-                Load();
+                Load("UserData");
             }
         }
 

@@ -128,6 +128,7 @@ namespace Whispered.View
             string motion = this.ViewModel.TrainingMotion;
 
             int lectureNum = this.ViewModel.LectureSpriteNum;
+            LectureSprites.Clear();
             // Sprite names are numbered from one, for example a motion of "squat" with three
             // lectures loads "squat1" to "squat3".
             for (int i = 1; i <= lectureNum; i++)

@@ -6,8 +6,8 @@ namespace Pelraro.Messaging.Request {
             get;
         } = BattleAction.Damaged;
         /// <summary>
-        /// These hide the base Publisher and Target, so code reading through a BattleActionRequest
-        /// reference sees unset values.
+        /// These hide the base Publisher and Target; the constructor sets the base Publisher too,
+        /// so code reading through a BattleActionRequest reference sees it.
         /// </summary>
         public BattleCharacter Publisher {
             get;
@@ -19,6 +19,7 @@ namespace Pelraro.Messaging.Request {
         }
         public DamagedRequest(BattleCharacter publisher) {
             Publisher = publisher;
+            base.Publisher = publisher;
         }
     }
 }

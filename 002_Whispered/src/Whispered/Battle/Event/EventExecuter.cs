@@ -43,7 +43,7 @@ namespace Whispered.Battle.Event
 
         public void PlayEffect(BattleCharacter character, GameObject effect, bool isDistance)
         {
-            Vector2 effectPos = CalcEffectPosition(character, isDistance);
+            Vector3 effectPos = CalcEffectPosition(character, isDistance);
             GameObject obj = GameObject.Instantiate(effect, effectPos, Quaternion.identity);
             // Each spawned effect is destroyed after 10 seconds.
             StartCoroutine(this.AutoDestory(10f, obj));

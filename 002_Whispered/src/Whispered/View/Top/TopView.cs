@@ -131,11 +131,11 @@ namespace Whispered.View.Top
         }
 
         /// <summary>
-        /// Returns an empty object in place of null when there is no parent or no model name.
+        /// Returns null when there is no parent or no model name.
         /// </summary>
         private async UniTask<GameObject> LoadModel()
         {
-            if (Figure == null) return new GameObject();
+            if (Figure == null) return null;
             foreach (Transform child in Figure.transform)
             {
                 GameObject.Destroy(child.gameObject);
@@ -155,7 +155,7 @@ namespace Whispered.View.Top
                 model.transform.localScale = scale;
                 return model;
             }
-            return new GameObject();
+            return null;
         }
 
         public void OnClickFigure()

@@ -62,8 +62,8 @@ namespace Whispered.View.Training
             await Initialize();
 
             // Completion messages only flip flags; the coroutine polls them each frame.
-            Messenger.Subscribe<CountCompleteRequest>(x => this.IsCompleteTraining = true, this);
-            Messenger.Subscribe<IntervalCompleteRequest>(x=>this.IsCompleteInterval = true, this);
+            Messenger.Subscribe<CountCompleteRequest>(x => this.IsCompleteTraining = true, this).AddTo(this);
+            Messenger.Subscribe<IntervalCompleteRequest>(x=>this.IsCompleteInterval = true, this).AddTo(this);
             // A TrainingEndRequest from elsewhere stops the running coroutine early.
             Messenger.Subscribe<TrainingEndRequest>(x =>
             {
@@ -72,7 +72,7 @@ namespace Whispered.View.Training
                     StopCoroutine(TrainingCoroutine);
                     TrainingCoroutine = null;
                 }
-            });
+            }).AddTo(this);
             TrainingCoroutine = StartCoroutine(DoTraining());
         }
 

@@ -74,9 +74,10 @@ namespace Whispered.ViewModel.Top
         }
 
         /// <summary>
-        /// Setting the same trigger again makes no change, so no new request is sent.
+        /// Setting the same trigger again makes no change, so its request is sent here.
         /// </summary>
         public void SetMotion(string motionTrigger){
+            if(FigureMotion.Value == motionTrigger) SubscribeFigureMotionChange(motionTrigger);
             FigureMotion.Value = motionTrigger;
         }
         private void SubscribeFigureMotionChange(string motionName)

@@ -64,8 +64,8 @@ namespace Whispered.ViewModel.Training
             // Clearing the motion first means the new subscription's first value is an empty
             // string, not a stale trigger.
             FigureMotion.Value = "";
-            // ObserveEveryValueChanged polls each frame and fires only on change, so setting the
-            // same trigger twice in a row publishes once.
+            // ObserveEveryValueChanged polls each frame and fires only on change; SetMotion sends
+            // the request for the same trigger set again.
             IDisposable dis = FigureMotion.ObserveEveryValueChanged(a=>a.Value).Subscribe(ChangeFigureMotion);
             disposable.Add(dis);
         }
@@ -74,6 +74,8 @@ namespace Whispered.ViewModel.Training
         /// </summary>
         /// <param name="motionTrigger"></param>
         public void SetMotion(string motionTrigger){
+            // The same trigger again is no change, so its motion request is sent here.
+            if(FigureMotion.Value == motionTrigger) ChangeFigureMotion(motionTrigger);
             FigureMotion.Value = motionTrigger;
         }
 

@@ -8,7 +8,8 @@ namespace Whispered.Model.Master.Setting
     public class TitleModel : AbstractModel, ITitleModel
     {
         /// <summary>
-        /// The static constructor sets the file that Load() reads before any instance is built.
+        /// Sets the shared FilePath, which another model's static constructor may change later,
+        /// so the constructor names its file itself.
         /// </summary>
         static TitleModel()
         {
@@ -28,7 +29,7 @@ namespace Whispered.Model.Master.Setting
         
 
         public TitleModel() {
-            Load();
+            Load("TitleModel");
         }
     }
 }

@@ -11,7 +11,7 @@ namespace Whispered.Model.Master.Setting
     {
         static TopModel()
         {
-            // Name of the file that Load() in the constructor reads.
+            // Sets the shared FilePath; the constructor names its file itself.
             FilePath = "TopModel";
         }
 
@@ -35,7 +35,7 @@ namespace Whispered.Model.Master.Setting
         public string FigureBackgroundFilename { get; private set; } = ""; 
 
         public TopModel() {
-            Load();
+            Load("TopModel");
         }
     }
 }

@@ -8,7 +8,7 @@ namespace Whispered.Model.Master.Setting
     {
         static TrainingSelectModel()
         {
-            // Name of the file that the parameterless Load() in the constructor reads.
+            // Sets the shared FilePath; the constructor names its file itself.
             FilePath = "TrainingSelectModel";
         }
 
@@ -26,7 +26,7 @@ namespace Whispered.Model.Master.Setting
         }
 
         public TrainingSelectModel() {
-            Load();
+            Load("TrainingSelectModel");
         }
     }
 }
