@@ -46,14 +46,14 @@ namespace Pelraro.Counter
                                 return NowCountedTime;
                             })
                             .TakeWhile(x => IsCountUp ? x <= _endCount : x >= _endCount)
-                            .DoOnCompleted(PublishCountComplete);
+                            .DoOnCompleted(PublishIntervalComplete);
         }
 
         /// <summary>
         /// This hides the base completion handler. On completion this counter publishes
         /// IntervalCompleteRequest instead.
         /// </summary>
-        private static void PublishCountComplete()
+        private static void PublishIntervalComplete()
         {
             Messenger.Publish(new IntervalCompleteRequest());
         }

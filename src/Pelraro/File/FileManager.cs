@@ -9,12 +9,12 @@ namespace Pelraro.File {
         /// <summary>
         /// Creates missing parent directories, then overwrites the whole file.
         /// </summary>
-        public static bool Save(FilePath path, IEnumerable<byte> stream, BackupScope backupScope = BackupScope.NoAction)
+        public static bool Save(FilePath path, IEnumerable<byte> bytes, BackupScope backupScope = BackupScope.NoAction)
         {
             FileInfo file = new FileInfo(path.getFullPath());
             file.Directory.Create();
             
-            System.IO.File.WriteAllBytes(path.getFullPath(),stream.ToArray());    
+            System.IO.File.WriteAllBytes(path.getFullPath(),bytes.ToArray());    
             
             file = null;    
             return true;

@@ -67,14 +67,14 @@ namespace Pelraro.Input
             // 移動範囲中で最も下から始めるためにキャンバスの高さ1/2を取得する必要がある
             RectTransform rect = Canvas.GetComponent<RectTransform>();
             CanvasSize = rect.sizeDelta;
-            var TransformPos = rect.sizeDelta.y / 2;
+            var halfCanvasHeight = rect.sizeDelta.y / 2;
 
             // localPositionをマイナス方向へ移動する＝下座標に移動する
-            transform.localPosition = new Vector3(transform.localPosition.x, -TransformPos, transform.localPosition.z);
+            transform.localPosition = new Vector3(transform.localPosition.x, -halfCanvasHeight, transform.localPosition.z);
 
             // Bottom and top of the range the tilt maps onto.
-            InitialY = -TransformPos;
-            EndY = TransformPos;
+            InitialY = -halfCanvasHeight;
+            EndY = halfCanvasHeight;
         }
 
         /// <summary>

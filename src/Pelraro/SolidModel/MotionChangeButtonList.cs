@@ -33,15 +33,15 @@ namespace Pelraro.SolidModel
         private async void LoadViewModel()
         {
             // ViewModelを読み込む
-            var register = new InstanceRequest(
+            var request = new InstanceRequest(
                     ClassCatalog.VIEWMODEL_CATALOG[ViewModelClassName],
                     this,
                     Array.Empty<object>());
 
-            var registerResult = await Messenger.InstanceRequest( register );
+            var response = await Messenger.InstanceRequest( request );
             // The result is cast directly, so a catalog entry whose class lacks IFigureViewModel
             // throws an InvalidCastException here.
-            ViewModel = (IFigureViewModel)registerResult.GetRequestObject( this );
+            ViewModel = (IFigureViewModel)response.GetRequestObject( this );
         }
 
         protected override void OnClick(string key)

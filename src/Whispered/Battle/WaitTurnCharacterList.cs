@@ -24,7 +24,7 @@ namespace Whispered.Battle
                 .AddTo(this);
         }
 
-        private void DrawIcons(CollectionAddEvent<Turn> turn)
+        private void DrawIcons(CollectionAddEvent<Turn> addEvent)
         {
             this.DrawIcons();
         }

@@ -248,11 +248,11 @@ namespace Whispered.Model
         {
             foreach (FieldInfo field in fields)
             {
-                string propertyName = field.Name;
+                string fieldName = field.Name;
 
-                MethodInfo propertySetter = GetPropertySetter(propertyName);
+                MethodInfo fieldSetter = GetPropertySetter(fieldName);
 
-                JSONNode valueNode = json[propertyName];
+                JSONNode valueNode = json[fieldName];
 
                 if (valueNode == null || valueNode.IsNull)
                 {
@@ -260,14 +260,14 @@ namespace Whispered.Model
                 }
 
                 // 無い場合はデフォルト値で処理する
-                if (propertySetter == null)
+                if (fieldSetter == null)
                 {
                     SetFieldDefault(valueNode, field);
                     continue;
                 }
-                object[] propertyParameters = new object[] { valueNode };
+                object[] fieldParameters = new object[] { valueNode };
 
-                propertySetter.Invoke(this, propertyParameters);
+                fieldSetter.Invoke(this, fieldParameters);
             }
         }
 

@@ -159,7 +159,7 @@ namespace Whispered.View
             this.SettingModel.Set = this.SetValue.Value;
             this.SettingModel.Interval = this.IntervalValue.Value;
             this.SettingModel.Rep = this.RepValue.Value;
-            this.SettingModel.DetectionMethod = this.ConvertTrainingToIndex(this.DetectionMethod.SelectValue);
+            this.SettingModel.DetectionMethod = this.ConvertDetectionMethodToIndex(this.DetectionMethod.SelectValue);
 
             this.SettingModel.Save();
         }
@@ -168,19 +168,19 @@ namespace Whispered.View
         /// Maps a toggle label to its stored index. An empty or unknown label gives 0, the same
         /// index as the first label.
         /// </summary>
-        private int ConvertTrainingToIndex(string key)
+        private int ConvertDetectionMethodToIndex(string key)
         {
             if (string.IsNullOrEmpty(key)) return 0;
-            Dictionary<string, int> trainingIndex = new Dictionary<string, int>()
+            Dictionary<string, int> detectionMethodIndex = new Dictionary<string, int>()
             {
                 {"タッチ", 0},
                 {"傾き", 1},
                 {"カウント", 2}
             };
 
-            if (trainingIndex.ContainsKey(key))
+            if (detectionMethodIndex.ContainsKey(key))
             {
-                return trainingIndex[key];
+                return detectionMethodIndex[key];
             }
             else
             {

@@ -42,9 +42,9 @@ namespace Whispered.View.Training
 
         private Coroutine TrainingCoroutine = null;
 
-        public void SetTrainningData(ITrainingViewModel setting)
+        public void SetTrainningData(ITrainingViewModel viewModel)
         {
-            this.ViewModel = setting;
+            this.ViewModel = viewModel;
         }
 
         private async void OnEnable()

@@ -69,7 +69,7 @@ namespace Whispered.ViewModel.Top
 
             // The value is polled every frame; each change publishes a motion request for the
             // current figure model, including the first value observed.
-            IDisposable d = FigureMotion.ObserveEveryValueChanged(a => a.Value).Subscribe(SubscribeFigureMotionChange);
+            IDisposable d = FigureMotion.ObserveEveryValueChanged(a => a.Value).Subscribe(ChangeFigureMotion);
             disposable.Add(d);
         }
 
@@ -77,10 +77,10 @@ namespace Whispered.ViewModel.Top
         /// Setting the same trigger again makes no change, so its request is sent here.
         /// </summary>
         public void SetMotion(string motionTrigger){
-            if(FigureMotion.Value == motionTrigger) SubscribeFigureMotionChange(motionTrigger);
+            if(FigureMotion.Value == motionTrigger) ChangeFigureMotion(motionTrigger);
             FigureMotion.Value = motionTrigger;
         }
-        private void SubscribeFigureMotionChange(string motionName)
+        private void ChangeFigureMotion(string motionName)
         {
             Messenger.Publish(
                 new FigureMotionChangeRequest(FigureModelName.Value, motionName, this)

@@ -70,7 +70,7 @@ namespace Whispered.ViewModel.Training
             // and the getters above that read it throw.
             if(string.IsNullOrEmpty(TrainingMotion)) return;
             //セッティングのモデル名を組み立てる
-            string Motion = TrainingMotion + "Setting";
+            string settingName = TrainingMotion + "Setting";
 
             // Finds the model enum entry whose name equals the motion plus "Setting", for example
             // "Squat" becomes "SquatSetting"; if none matches, PlayerSetting is left as it was.
@@ -78,7 +78,7 @@ namespace Whispered.ViewModel.Training
                 //モデル名を取得
                 string name = Enum.GetName(typeof(ClassCatalog.MODEL), item);
                 //その名前がセッティングのモデル名と同じかを判定
-                if (name == Motion) {
+                if (name == settingName) {
                     var response = await Messenger.InstanceRequest(new InstanceRequest(ClassCatalog.MODEL_CATALOG[item], this));
                     PlayerSetting = (Whispered.Model.ITrainingSetting)response.GetRequestObject(this);
                     break;
