@@ -113,14 +113,12 @@ namespace Pelraro
                         // continue skips the end log for this request.
                         if (CheckExistScene(request.SceneName))continue;
 
-                        var add = ResourceLoader.AddScene(request.SceneName);
-                        loaders.Add(add);
+                        loaders.Add(ResourceLoader.AddScene(request.SceneName));
                         break;
                     case SceneOperation.Unload:                        
                         if (!CheckExistScene(request.SceneName)) continue;
 
-                        var unload = ResourceLoader.UnloadScene(request.SceneName);
-                        loaders.Add(unload);
+                        loaders.Add(ResourceLoader.UnloadScene(request.SceneName));
                         break;
                 }
                 Debug.LogFormat("{0} : {1} : end.", request.SceneName, request.Operation);

@@ -19,8 +19,7 @@ namespace Pelraro
             targetTime = targetTime.ToUniversalTime();
             // Truncated toward zero to whole seconds, e.g. 1.9 s after the epoch gives 1 and -1.9
             // s gives -1.
-            var unixTime = (long)(targetTime - UNIX_EPOCH).TotalSeconds;
-            return unixTime;
+            return (long)(targetTime - UNIX_EPOCH).TotalSeconds;
         }
 
         /// <summary>

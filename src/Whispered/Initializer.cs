@@ -34,7 +34,7 @@ namespace Whispered {
             var soundManagerPrefab = Instantiate(Resources.Load<GameObject>("Prefab/SoundManager"));
             DontDestroyOnLoad(soundManagerPrefab);
 
-            SingletonMonoBehaviour<LoadingWindowManager>.Instance.gameObject.SetActive(false);
+            LoadingWindowManager.Instance.gameObject.SetActive(false);
         }
 
         void Start(){
@@ -73,9 +73,7 @@ namespace Whispered {
 
         async UniTask LoadAssets(){
             var size = await Addressables.GetDownloadSize("All");
-            long assetSize = size;
-            UnityEngine.Debug.LogFormat("All AssetSize : {0}", assetSize.ToString());
-            return; 
+            UnityEngine.Debug.LogFormat("All AssetSize : {0}", size.ToString());
         }
 
         async UniTask MoveScene(){

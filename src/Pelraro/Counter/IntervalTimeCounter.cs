@@ -14,7 +14,7 @@ namespace Pelraro.Counter
         /// </summary>
         protected override IObservable<float> Initialize()
         {
-            IsCountUp = _initializeCount > _endCount ? false : true;
+            IsCountUp = _initializeCount <= _endCount;
             NowCountedTime = InitializeCount;
             return Observable.IntervalFrame(1)
                             .Select(x => {

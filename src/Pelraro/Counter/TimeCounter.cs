@@ -39,7 +39,7 @@ namespace Pelraro.Counter
         {
             // The direction is fixed when the observable is built. If the start equals the end,
             // the counter counts up.
-            IsCountUp = _initializeCount > _endCount ? false : true;
+            IsCountUp = _initializeCount <= _endCount;
             NowCountedTime = InitializeCount;
             return Observable.IntervalFrame(1)
                             .Select(x =>

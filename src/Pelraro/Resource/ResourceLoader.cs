@@ -65,8 +65,7 @@ namespace Pelraro.Resource
         {
             // Single mode replaces the scenes that are loaded now; AddScene uses Additive to keep
             // them.
-            var scene = await Addressables.LoadScene(address);
-            return scene;
+            return await Addressables.LoadScene(address);
         }
 
         /// <summary>
@@ -74,8 +73,7 @@ namespace Pelraro.Resource
         /// </summary>
         public static async Task<Scene> AddScene(string address)
         {
-            var scene = await Addressables.LoadScene(address, LoadSceneMode.Additive);
-            return scene;
+            return await Addressables.LoadScene(address, LoadSceneMode.Additive);
         }
         
         /// <summary>

@@ -35,8 +35,7 @@ namespace Pelraro.SolidModel
             // ViewModelを読み込む
             var request = new InstanceRequest(
                     ClassCatalog.VIEWMODEL_CATALOG[ViewModelClassName],
-                    this,
-                    Array.Empty<object>());
+                    this);
 
             var response = await Messenger.InstanceRequest( request );
             // The result is cast directly, so a catalog entry whose class lacks IFigureViewModel

@@ -11,7 +11,7 @@ namespace Pelraro.SolidModel
         {
             // Every PositionSetter receives every request, so all figures move to the same world
             // position together.
-            Messenger.Subscribe<FigurePositionChangeRequest>( SetPosition, null )
+            Messenger.Subscribe<FigurePositionChangeRequest>( SetPosition )
                 .AddTo( this );
         }
 

@@ -199,8 +199,7 @@ namespace Pelraro.Sound
             IsProcessing = true;
             if (PriorityEventQueue.Count != 0)
             {
-                SoundManagementRequest ev = PriorityEventQueue.Dequeue();
-                return ev;
+                return PriorityEventQueue.Dequeue();
             }
             else if (EventQueue.Count != 0)
             {

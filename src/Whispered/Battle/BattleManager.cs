@@ -80,7 +80,7 @@ namespace Whispered.Battle
         {
             // The enemy's status is scaled by the saved win count before the battle starts, so
             // later battles use the count after the last win.
-            BattleCharacterHolder.Instance.Enemy.FixStatus(SingletonMonoBehaviour<BattleManager>.Instance.WinCount);
+            BattleCharacterHolder.Instance.Enemy.FixStatus(Instance.WinCount);
             // OnEnable can run before Awake's Initialize has finished, so the loop starts only
             // once both managers are stand-by.
             await UniTask.WaitUntil(() => BattleResourceManager.Instance.IsStandBy);
@@ -275,7 +275,7 @@ namespace Whispered.Battle
             System.Random r = new System.Random();
             // Next(n) returns a value from 0 to n-1. When Atk is below 10, n is 0 and the bonus is
             // always 0.
-            int randA = r.Next((int)((double)a * 0.1));
+            int randA = r.Next((int)(a * 0.1));
 
             int value = a + randA - d;
             if (value < 0) value = 0;
@@ -293,7 +293,7 @@ namespace Whispered.Battle
             int a = attacker.Atk * 3;
             int d = target.Defence;
             System.Random r = new System.Random();
-            int randA = r.Next((int)((double)a * 0.1));
+            int randA = r.Next((int)(a * 0.1));
 
             int value = a + randA - d;
             if (value < 0) value = 0;

@@ -73,8 +73,8 @@ namespace Whispered.Battle
             // turns gives 100/3 ≈ 33.
             float EnemyScaledAgi = CorrectionAgility(Enemy);
             //それぞれの割合をスケール後のAGIで計算する
-            float MyChance = (float)MyScaledAgi/(MyScaledAgi+EnemyScaledAgi);
-            float EnemyChance = (float)EnemyScaledAgi/(MyScaledAgi+EnemyScaledAgi);
+            float MyChance = MyScaledAgi/(MyScaledAgi+EnemyScaledAgi);
+            float EnemyChance = EnemyScaledAgi/(MyScaledAgi+EnemyScaledAgi);
 
             //ランダムを0~1で発生させてキャラクターを決める
             float rand = UnityEngine.Random.value;

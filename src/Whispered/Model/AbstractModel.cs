@@ -80,7 +80,7 @@ namespace Whispered.Model
         {
             try
             {
-                FileManager.Save((Pelraro.File.FilePath)filename, Serialize(), FileManager.BackupScope.NoAction);
+                FileManager.Save(filename, Serialize(), FileManager.BackupScope.NoAction);
             }
             catch (System.Exception e)
             {
@@ -191,7 +191,7 @@ namespace Whispered.Model
             // as well as inherited ones.
             IEnumerable<PropertyInfo> serializedProps = properties.Where(prop =>
             {
-                var atr = (System.Attribute)prop.GetCustomAttribute(typeof(SerializeField));
+                var atr = prop.GetCustomAttribute(typeof(SerializeField));
                 return atr != null;
             });
             return serializedProps;
@@ -203,11 +203,9 @@ namespace Whispered.Model
 
             FieldInfo[] fields = type.GetFields();
 
-            List<FieldInfo> serialaizedProperties = new List<FieldInfo>(fields);
-
-            IEnumerable<FieldInfo> serializedFields = serialaizedProperties.Where(field =>
+            IEnumerable<FieldInfo> serializedFields = fields.Where(field =>
             {
-                var atr = (System.Attribute)field.GetCustomAttribute(typeof(SerializeField));
+                var atr = field.GetCustomAttribute(typeof(SerializeField));
                 return atr != null;
             });
             return serializedFields;

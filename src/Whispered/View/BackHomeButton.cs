@@ -14,7 +14,7 @@ namespace Whispered.View
     {
         private void OnEnable()
         {
-            SingletonMonoBehaviour<LoadingWindowManager>.Instance.UnsetLoadingWindow();
+            LoadingWindowManager.Instance.UnsetLoadingWindow();
         }
 
         public void OnClickHomeButton()

@@ -14,7 +14,7 @@ namespace Whispered.View
         {
             // Any window opened from this view clears the loading overlay as soon as the view
             // becomes active.
-            SingletonMonoBehaviour<LoadingWindowManager>.Instance.UnsetLoadingWindow();
+            LoadingWindowManager.Instance.UnsetLoadingWindow();
         }
 
         public async void OnClickPlayerSetting()

@@ -115,8 +115,7 @@ namespace Whispered.View
             InstanceResponse response = await Messenger.InstanceRequest(
                 new InstanceRequest(
                     ClassCatalog.VIEWMODEL_CATALOG[ViewModelClassName],
-                    this,
-                    System.Array.Empty<object>()
+                    this
                     )
                 );
             ViewModel = (ITrainingViewModel)response.GetRequestObject(this);

@@ -83,8 +83,7 @@ namespace Whispered.View.Title
             InstanceResponse res = await Messenger.InstanceRequest(
                 new InstanceRequest(
                     ClassCatalog.VIEWMODEL_CATALOG[this.ViewModelClassName],
-                    this,
-                    System.Array.Empty<object>()
+                    this
                     )
                 );
             this.ViewModel = (ITitleViewModel)res.GetRequestObject(this);

@@ -15,7 +15,7 @@ namespace Whispered.View.Top
         /// </summary>
         private void OnEnable()
         {
-            SingletonMonoBehaviour<LoadingWindowManager>.Instance.UnsetLoadingWindow();
+            LoadingWindowManager.Instance.UnsetLoadingWindow();
         }
     }
 }

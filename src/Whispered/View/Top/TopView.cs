@@ -113,8 +113,7 @@ namespace Whispered.View.Top
             InstanceResponse res = await Messenger.InstanceRequest(
                 new InstanceRequest(
                     ClassCatalog.VIEWMODEL_CATALOG[this.ViewModelClassName],
-                    this,
-                    System.Array.Empty<object>()
+                    this
                 )
             );
             this.ViewModel = (ITopViewModel)res.GetRequestObject(this);

@@ -60,8 +60,7 @@ namespace Whispered.View.Training
 
         private void RegistMessageBroker()
         {
-            var observable = Messenger.Receive<FigureMotionChangeRequest>();
-            var dispose = observable.Subscribe(ChangeMotion).AddTo(this);
+            Messenger.Receive<FigureMotionChangeRequest>().Subscribe(ChangeMotion).AddTo(this);
         }
 
         private async void ChangeMotion(FigureMotionChangeRequest req)
@@ -70,8 +69,6 @@ namespace Whispered.View.Training
 
             // カメラを切る
             FigureCamera.gameObject.SetActive(false);
-
-            CameraRotate rotateScript = FigureCamera.GetComponent<CameraRotate>();
 
             FigureStage.transform.position = Vector3.zero;
             FigureCamera.transform.position = NEWTRAL_POSITION;

@@ -106,7 +106,7 @@ namespace Whispered.View.Training
 
 			// The loading window is hidden only once the view model, history and subscription are
 			// ready.
-			SingletonMonoBehaviour<LoadingWindowManager>.Instance.UnsetLoadingWindow();
+			LoadingWindowManager.Instance.UnsetLoadingWindow();
 		}
 
 

@@ -69,8 +69,7 @@ namespace Whispered.ViewModel.Top
 
             // The value is polled every frame; each change publishes a motion request for the
             // current figure model, including the first value observed.
-            IDisposable d = FigureMotion.ObserveEveryValueChanged(a => a.Value).Subscribe(ChangeFigureMotion);
-            disposable.Add(d);
+            disposable.Add(FigureMotion.ObserveEveryValueChanged(a => a.Value).Subscribe(ChangeFigureMotion));
         }
 
         /// <summary>

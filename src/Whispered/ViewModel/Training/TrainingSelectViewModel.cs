@@ -66,8 +66,7 @@ namespace Whispered.ViewModel.Training
             FigureMotion.Value = "";
             // ObserveEveryValueChanged polls each frame and fires only on change; SetMotion sends
             // the request for the same trigger set again.
-            IDisposable dis = FigureMotion.ObserveEveryValueChanged(a=>a.Value).Subscribe(ChangeFigureMotion);
-            disposable.Add(dis);
+            disposable.Add(FigureMotion.ObserveEveryValueChanged(a=>a.Value).Subscribe(ChangeFigureMotion));
         }
         /// <summary>
         /// ボタンが押された時に呼ばれる。設定されたキャラクターを動かす
