@@ -307,8 +307,7 @@ namespace Whispered.Model
             else if (propertyType == typeof(int[]) || propertyType == typeof(ReactiveProperty<int[]>))
             {
                 List<int> list = new List<int>();
-                // The JSON must hold a real array. A stringified array, as PropertyToJSON writes
-                // for non-model types, does not yield elements here.
+                // The JSON must hold a real array, as PropertyToJSON writes it.
                 foreach (JSONNode childNode in json.AsArray)
                 {
                     list.Add(childNode.AsInt);

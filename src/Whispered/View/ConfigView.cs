@@ -12,8 +12,7 @@ namespace Whispered.View
     {
         private void OnEnable()
         {
-            // Any window opened from this view clears the loading overlay as soon as the view
-            // becomes active.
+            // Clears the loading overlay as soon as the view becomes active.
             LoadingWindowManager.Instance.UnsetLoadingWindow();
         }
 
@@ -56,7 +55,7 @@ namespace Whispered.View
 
         public void OnClickGoTitle()
         {
-            Messenger.Publish(new SceneOperationRequest("Title", SceneOperation.Move));
+            Messenger.Publish(new SceneOperationRequest(Constants.SCENE_TITLE, SceneOperation.Move));
         }
         
     }

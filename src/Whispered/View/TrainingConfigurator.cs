@@ -73,8 +73,8 @@ namespace Whispered.View
             .Subscribe(CalcCharacterGrowth)
             .AddTo(this);
 
-            // Loads the new exercise's setting. The earlier FigureMotion save subscription runs
-            // first, while SettingModel still belongs to the previous exercise.
+            // Loads the new exercise's setting, after saving the current values to the previous
+            // one (see LoadTrainingConfiguration).
             this.ViewModel.FigureMotion
             .ObserveEveryValueChanged(x => x.Value)
             .Subscribe(this.LoadTrainingConfiguration)
