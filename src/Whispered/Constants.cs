@@ -16,6 +16,9 @@ namespace Whispered
 		/// </summary>
 		public const string USER_DATA_FILE = "UserData";
 
+		/// <summary>
+		/// Scene names.
+		/// </summary>
 		public const string SCENE_BATTLE = "Battle";
 		public const string SCENE_BATTLE_RESULT = "BattleResult";
 		public const string SCENE_CHARACTER_MAKE = "CharacterMake";
@@ -23,10 +26,6 @@ namespace Whispered
 		public const string SCENE_GO_HOME = "GoHome";
 		public const string SCENE_GUILD = "Guild";
 		public const string SCENE_INITIALIZE = "Initialize";
-		/// <summary>
-		/// Scene names; TrainingView still writes "Menu", "Status" and "Top" as literals, so
-		/// renaming a scene means updating those too.
-		/// </summary>
 		public const string SCENE_MENU = "Menu";
 		public const string SCENE_STATUS = "Status";
 		public const string SCENE_TITLE = "Title";

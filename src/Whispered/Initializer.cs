@@ -83,7 +83,7 @@ namespace Whispered {
             if(!text.Contains("With Horkeukamui Now On Stage!!")){
                 Messenger.Publish(new SceneOperationRequest("PreTitle", SceneOperation.Move));
             }else{
-                Messenger.Publish(new SceneOperationRequest("Title", SceneOperation.Move));
+                Messenger.Publish(new SceneOperationRequest(Constants.SCENE_TITLE, SceneOperation.Move));
             }
         }
 

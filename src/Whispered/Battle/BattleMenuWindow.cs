@@ -18,9 +18,9 @@ namespace Whispered.Battle
             // Dictionary order decides the sequence: Top replaces the current scene, then Menu and
             // Status are added on top of it.
             var seqHolder = new Dictionary<string,SceneOperation>();
-            seqHolder.Add("Top",SceneOperation.Move);
-            seqHolder.Add("Menu",SceneOperation.Add);
-            seqHolder.Add("Status",SceneOperation.Add);
+            seqHolder.Add(Constants.SCENE_TOP,SceneOperation.Move);
+            seqHolder.Add(Constants.SCENE_MENU,SceneOperation.Add);
+            seqHolder.Add(Constants.SCENE_STATUS,SceneOperation.Add);
             SceneOperationRequest req = SceneOperationRequest.CreateSceneRequest(seqHolder);
 
             Messenger.Publish(req);

@@ -16,9 +16,9 @@ namespace Whispered.Battle
         public void OnClickClose()
         {
             var AddDic = new Dictionary<string, SceneOperation>();
-            AddDic.Add("Top", SceneOperation.Move);
-            AddDic.Add("Menu", SceneOperation.Add);
-            AddDic.Add("Status", SceneOperation.Add);
+            AddDic.Add(Constants.SCENE_TOP, SceneOperation.Move);
+            AddDic.Add(Constants.SCENE_MENU, SceneOperation.Add);
+            AddDic.Add(Constants.SCENE_STATUS, SceneOperation.Add);
 
             var request = SceneOperationRequest.CreateSceneRequest(AddDic);
 

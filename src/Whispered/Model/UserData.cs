@@ -7,18 +7,18 @@ namespace Whispered.Model {
     public class UserData : AbstractModel, IModel {
         static UserData() {
             // Sets the shared file path; the constructor and Save name their file themselves.
-            FilePath = "UserData";
+            FilePath = Constants.USER_DATA_FILE;
         }
 
         public UserData() {
             // Loads the saved stats when a save exists, otherwise starts from defaults.
-            if(FileManager.Exists("UserData")) {
-                Load("UserData");
+            if(FileManager.Exists(Constants.USER_DATA_FILE)) {
+                Load(Constants.USER_DATA_FILE);
             }
         }
 
         public void Save() {
-            SaveForFile("UserData");
+            SaveForFile(Constants.USER_DATA_FILE);
         }
         
         /// <summary>

@@ -22,9 +22,9 @@ namespace Whispered.View
             // Same scene set as the title and character creation paths use when user data exists,
             // so home always looks the same.
             Dictionary<string, SceneOperation> scs = new Dictionary<string, SceneOperation>();
-            scs.Add("Menu", SceneOperation.Add);
-            scs.Add("Status", SceneOperation.Add);
-            scs.Add("Top", SceneOperation.Move);
+            scs.Add(Constants.SCENE_MENU, SceneOperation.Add);
+            scs.Add(Constants.SCENE_STATUS, SceneOperation.Add);
+            scs.Add(Constants.SCENE_TOP, SceneOperation.Move);
 
             SceneOperationRequest sor = SceneOperationRequest.CreateSceneRequest(scs);
 

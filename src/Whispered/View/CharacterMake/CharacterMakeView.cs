@@ -118,9 +118,9 @@ namespace Whispered.View.CharacterMake
             UserData.GenderIdentity = GetToggleValue(GenderIdentity);
             UserData.Save();
             Dictionary<string, SceneOperation> scs = new Dictionary<string, SceneOperation>();
-            scs.Add("Top", SceneOperation.Move);
-            scs.Add("Menu", SceneOperation.Add);
-            scs.Add("Status", SceneOperation.Add);
+            scs.Add(Constants.SCENE_TOP, SceneOperation.Move);
+            scs.Add(Constants.SCENE_MENU, SceneOperation.Add);
+            scs.Add(Constants.SCENE_STATUS, SceneOperation.Add);
             SceneOperationRequest sor = SceneOperationRequest.CreateSceneRequest(scs);
             Messenger.Publish<SceneOperationRequest>(sor);
         }

@@ -125,14 +125,14 @@ namespace Whispered.View.Title
             if (!this.ViewModel.IsExistUserData)
             {
                 // 初期プレイはキャラメイクに行く
-                scs.Add("CharacterMake", SceneOperation.Move);
+                scs.Add(Constants.SCENE_CHARACTER_MAKE, SceneOperation.Move);
             }
             else
             {
                 //プレイデータがあれば、トプビューとメニュービュー、ステータスを開く
-                scs.Add("Top", SceneOperation.Move);
-                scs.Add("Menu", SceneOperation.Add);
-                scs.Add("Status", SceneOperation.Add);
+                scs.Add(Constants.SCENE_TOP, SceneOperation.Move);
+                scs.Add(Constants.SCENE_MENU, SceneOperation.Add);
+                scs.Add(Constants.SCENE_STATUS, SceneOperation.Add);
             }
             var sor = SceneOperationRequest.CreateSceneRequest(scs);
             Messenger.Publish<SceneOperationRequest>(sor);

@@ -17,22 +17,22 @@ namespace Whispered.View.Training
             Dictionary<string, SceneOperation> sceneOperationDictionary = new Dictionary<string, SceneOperation>();
             switch(key)
             {
-                case "TrainingSelect":
+                case Constants.SCENE_TRAINING_SELECT:
                     sceneOperationDictionary.Add(key,SceneOperation.Move);
                     // These screens also load GoHome additively, keeping a way back home over the
                     // new scene.
-                    sceneOperationDictionary.Add("GoHome", SceneOperation.Add);
+                    sceneOperationDictionary.Add(Constants.SCENE_GO_HOME, SceneOperation.Add);
                     break;
-                case "Battle":
+                case Constants.SCENE_BATTLE:
                     // Battle needs both combatants registered before the scene loads; it does not
                     // add GoHome.
                     BattleCharacterHolder.Instance.SetEnemy("HorkeukamuiStatus");
                     BattleCharacterHolder.Instance.SetMyCharacter();
                     sceneOperationDictionary.Add(key, SceneOperation.Move);
                     break;
-                case "Config":
+                case Constants.SCENE_CONFIG:
                     sceneOperationDictionary.Add(key, SceneOperation.Move);
-                    sceneOperationDictionary.Add("GoHome", SceneOperation.Add);
+                    sceneOperationDictionary.Add(Constants.SCENE_GO_HOME, SceneOperation.Add);
                     break;
                 default: return;
             }

@@ -170,7 +170,7 @@ namespace Whispered.View.Training
             this.TrainingViewModel.SetTrainingMotion(ViewModel.FigureMotion.Value);
 
             var sceneDictionary = new System.Collections.Generic.Dictionary<string, Pelraro.Messaging.Request.SceneOperation>();
-            sceneDictionary.Add("Training", Pelraro.Messaging.Request.SceneOperation.Move);
+            sceneDictionary.Add(Constants.SCENE_TRAINING, Pelraro.Messaging.Request.SceneOperation.Move);
 
             Pelraro.Messaging.Request.SceneOperationRequest request = Pelraro.Messaging.Request.SceneOperationRequest.CreateSceneRequest(sceneDictionary);
             Messenger.Publish(request);

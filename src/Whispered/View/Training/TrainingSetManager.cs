@@ -100,9 +100,9 @@ namespace Whispered.View.Training
             // null.
             if (!string.IsNullOrEmpty(Training))
             {
-                TrainingCounter = await ResourceLoader.Load<GameObject>("TrainingPrefab");
-                IntervalCounter = await ResourceLoader.Load<GameObject>("IntervalTimer");
-                PrestartWindow= await ResourceLoader.Load<GameObject>("PrestartWindow");
+                TrainingCounter = await ResourceLoader.Load<GameObject>(Constants.TRAINING_PREFAB);
+                IntervalCounter = await ResourceLoader.Load<GameObject>(Constants.INTERVAL_COUNT_PREFAB);
+                PrestartWindow= await ResourceLoader.Load<GameObject>(Constants.PRESTART_PREFAB);
             }
         }
 

@@ -71,9 +71,9 @@ namespace Whispered.View.Training
 					if(IsGiveUp)
 					{
 						Dictionary<string, SceneOperation> sceneTransition = new Dictionary<string, SceneOperation>();
-						sceneTransition.Add("Menu", SceneOperation.Add);
-						sceneTransition.Add("Status", SceneOperation.Add);
-						sceneTransition.Add("Top", SceneOperation.Move);
+						sceneTransition.Add(Constants.SCENE_MENU, SceneOperation.Add);
+						sceneTransition.Add(Constants.SCENE_STATUS, SceneOperation.Add);
+						sceneTransition.Add(Constants.SCENE_TOP, SceneOperation.Move);
 
 						SceneOperationRequest request = SceneOperationRequest.CreateSceneRequest(sceneTransition);
 						Messenger.Publish(request);
@@ -94,9 +94,9 @@ namespace Whispered.View.Training
 							TrainingHistory.AddTrainingData(ViewModel.Set, ViewModel.CountPerSet);
 
 							Dictionary<string, SceneOperation> sceneTransition = new Dictionary<string, SceneOperation>();
-							sceneTransition.Add("Menu", SceneOperation.Add);
-							sceneTransition.Add("Status", SceneOperation.Add);
-							sceneTransition.Add("Top", SceneOperation.Move);
+							sceneTransition.Add(Constants.SCENE_MENU, SceneOperation.Add);
+							sceneTransition.Add(Constants.SCENE_STATUS, SceneOperation.Add);
+							sceneTransition.Add(Constants.SCENE_TOP, SceneOperation.Move);
 
 							SceneOperationRequest request = SceneOperationRequest.CreateSceneRequest(sceneTransition);
 							Messenger.Publish(request);

@@ -19,7 +19,7 @@ namespace Whispered.Model.Master.Setting
         /// <summary>
         /// Checks on every read whether a user data file exists, so the answer is not cached.
         /// </summary>
-        public bool IsExistUserData => FileManager.Exists(new FilePath("UserData"));
+        public bool IsExistUserData => FileManager.Exists(new FilePath(Constants.USER_DATA_FILE));
 
         [SerializeField]
         public string BackgroundFilename { get; private set; } = ""; 

@@ -1,3 +1,4 @@
+using States.Training;
 using UniRx;
 using Cysharp.Threading.Tasks;
 using Pelraro.Messaging;
@@ -42,7 +43,7 @@ namespace Whispered.Model.Master.Training
         /// <summary>
         /// The detection method values this exercise accepts; DetectionMethod defaults to one of them.
         /// </summary>
-        public int[] ValidDetectionMethod { get; } = { 2 };
+        public int[] ValidDetectionMethod { get; } = { (int)TrainingDetectionMethod.MOUSE_DOWN };
 
         public float TimeScale { get; } = 1f;
         public int LectureSpriteNum { get; } = 2;
@@ -90,7 +91,7 @@ namespace Whispered.Model.Master.Training
         public ReactiveProperty<int> ReactiveDetectionMethod { get; } = new ReactiveProperty<int>();
 
         #endregion
-        public int[] ValidDetectionMethod { get; } = { 0, 2 };
+        public int[] ValidDetectionMethod { get; } = { (int)TrainingDetectionMethod.JSON, (int)TrainingDetectionMethod.MOUSE_DOWN };
 
         public float TimeScale { get; } = 0.4f;
         public int LectureSpriteNum { get; } = 4;
@@ -132,7 +133,7 @@ namespace Whispered.Model.Master.Training
         public ReactiveProperty<int> ReactiveDetectionMethod { get; } = new ReactiveProperty<int>();
 
         #endregion
-        public int[] ValidDetectionMethod { get; } = { 2 };
+        public int[] ValidDetectionMethod { get; } = { (int)TrainingDetectionMethod.MOUSE_DOWN };
 
         public float TimeScale { get; } = 1f;
         public int LectureSpriteNum { get; } = 2;
@@ -172,7 +173,7 @@ namespace Whispered.Model.Master.Training
         public ReactiveProperty<int> ReactiveDetectionMethod { get; } = new ReactiveProperty<int>();
 
         #endregion
-        public int[] ValidDetectionMethod { get; } = { 2 };
+        public int[] ValidDetectionMethod { get; } = { (int)TrainingDetectionMethod.MOUSE_DOWN };
 
         public float TimeScale { get; } = 1f;
         public int LectureSpriteNum { get; } = 2;
@@ -216,7 +217,7 @@ namespace Whispered.Model.Master.Training
         public ReactiveProperty<int> ReactiveDetectionMethod { get; } = new ReactiveProperty<int>();
 
         #endregion
-        public int[] ValidDetectionMethod { get; } = { 0, 2 };
+        public int[] ValidDetectionMethod { get; } = { (int)TrainingDetectionMethod.JSON, (int)TrainingDetectionMethod.MOUSE_DOWN };
 
         public float TimeScale { get; } = 0.4f;
         public int LectureSpriteNum { get; } = 5;
