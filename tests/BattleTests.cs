@@ -17,7 +17,7 @@ using Object = UnityEngine.Object;
 
 namespace Whispered.Tests
 {
-    /// <summary>Job 10: the battle, entered from MenuButtonList's Battle key.</summary>
+    /// <summary>The battle, entered from MenuButtonList's Battle key.</summary>
     public class BattleTests : GameTest, IDisposable
     {
         const string Home = "Menu Add, Status Add, Top Move";

@@ -15,7 +15,7 @@ using Xunit;
 
 namespace Whispered.Tests
 {
-    /// <summary>Jobs 13 and 14: vibration, and the UI and effect components.</summary>
+    /// <summary>Vibration, and the UI and effect components.</summary>
     public class ComponentTests : GameTest
     {
         [DllImport("__Internal")]

@@ -16,7 +16,7 @@ using Xunit;
 
 namespace Whispered.Tests
 {
-    /// <summary>Job 8: TrainingHistory and the HistoryWindow and HistoryLine prefabs.</summary>
+    /// <summary>TrainingHistory and the HistoryWindow and HistoryLine prefabs.</summary>
     public class HistoryTests : GameTest
     {
         GameObject window;

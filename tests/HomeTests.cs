@@ -18,7 +18,7 @@ using Xunit;
 
 namespace Whispered.Tests
 {
-    /// <summary>Job 6: home — TopView, StatusSetter, MenuView, BackHomeButton and MenuButtonList.</summary>
+    /// <summary>Home — TopView, StatusSetter, MenuView, BackHomeButton and MenuButtonList.</summary>
     public class HomeTests : GameTest, IDisposable
     {
         TopView topView;

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Whispered.Tests
 {
-    /// <summary>Job 2: Pelraro.SceneManager on SceneOperationRequest chains.</summary>
+    /// <summary>Pelraro.SceneManager on SceneOperationRequest chains.</summary>
     public class SceneNavigationTests : GameTest
     {
         [Fact]

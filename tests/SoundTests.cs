@@ -16,7 +16,7 @@ using Xunit;
 
 namespace Whispered.Tests
 {
-    /// <summary>Jobs 11 and 12: ConfigView, SoundConfigWindow, SoundManager and the SE/voice players.</summary>
+    /// <summary>ConfigView, SoundConfigWindow, SoundManager and the SE/voice players.</summary>
     public class SoundTests : GameTest
     {
         AudioSource bgm, se, voice;

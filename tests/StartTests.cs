@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Whispered.Tests
 {
-    /// <summary>Job 1: Initializer, started as the player starts it.</summary>
+    /// <summary>Initializer, started as the player starts it.</summary>
     public class StartTests : GameTest
     {
         Initializer initializer;

@@ -19,7 +19,7 @@ using Xunit;
 
 namespace Whispered.Tests
 {
-    /// <summary>Jobs 3, 4 and 5: PreTitleView, TitleView and CharacterMakeView.</summary>
+    /// <summary>PreTitleView, TitleView and CharacterMakeView.</summary>
     public class TitleTests : GameTest, IDisposable
     {
         readonly List<SoundManagementRequest> sounds = new List<SoundManagementRequest>();

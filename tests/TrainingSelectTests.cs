@@ -19,7 +19,7 @@ using Xunit;
 
 namespace Whispered.Tests
 {
-    /// <summary>Job 7: the TrainingSelect scene (exercise choice, settings, growth preview).</summary>
+    /// <summary>The TrainingSelect scene (exercise choice, settings, growth preview).</summary>
     public class TrainingSelectTests : GameTest
     {
         TrainingSelectView view;

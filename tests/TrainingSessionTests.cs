@@ -23,7 +23,7 @@ using Xunit;
 
 namespace Whispered.Tests
 {
-    /// <summary>Job 9: the Training scene and its prefabs, the counters, the rest timer, give up and the result.</summary>
+    /// <summary>The Training scene and its prefabs, the counters, the rest timer, give up and the result.</summary>
     public class TrainingSessionTests : GameTest, IDisposable
     {
         const ClassCatalog.VIEWMODEL VM = ClassCatalog.VIEWMODEL.TrainingViewModel;

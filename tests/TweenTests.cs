@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Whispered.Tests
 {
-    /// <summary>Job 14: per-character tweens and DOTweenCYInstruction's waits.</summary>
+    /// <summary>Per-character tweens and DOTweenCYInstruction's waits.</summary>
     public class TweenTests : GameTest
     {
         static void AssertNear(Vector3 expected, Vector3 actual)
